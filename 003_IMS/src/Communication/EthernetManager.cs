@@ -396,12 +396,12 @@ namespace IMS.Communication
 			    double retailPrice = part.GetDouble(5);
 			    // Three decimals with no leading zero, e.g. 2.5 gives "2.500" and 0.5 gives
 			    // ".500".
-			    string pro = string.Format("{0:.000}", retailPrice);
+			    string pro = string.Format(CultureInfo.InvariantCulture, "{0:.000}", retailPrice);
 
 			    string lotNumber = part["LotNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
 
 			    double promoPrice = part.GetDouble(6);
-			    string rtl = string.Format("{0:.000}", promoPrice);
+			    string rtl = string.Format(CultureInfo.InvariantCulture, "{0:.000}", promoPrice);
 			    
 			    string description = part["AltPartNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
 			    string descriptionLine2 = part["PartName"].ToString().ToUpper(CultureInfo.InvariantCulture);
