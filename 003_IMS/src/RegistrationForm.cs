@@ -146,7 +146,6 @@ namespace IMS
 			// 
 			// RegisterButton
 			// 
-			this.RegisterButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.RegisterButton.Location = new System.Drawing.Point(8, 336);
 			this.RegisterButton.Name = "RegisterButton";
 			this.RegisterButton.TabIndex = 7;
@@ -210,8 +209,7 @@ namespace IMS
 			if (AppKeyTextBox.Text != registration.CalculateApplicationKey())
 			{
 				MessageBox.Show("Registration Failed: Invalid Key", "IMS Registration");
-				// Without this the button's OK result would close the dialog even though the key
-				// was rejected.
+				// The dialog stays open, so the user can retry or choose the demo.
 				DialogResult = DialogResult.None;
 			}
 			else
@@ -228,8 +226,11 @@ namespace IMS
 					return;
 				}
 
-				// This is the only path that lets the dialog close with OK.
+				// This is the only path that lets the dialog close with OK. The result is set only
+				// here: a button's own OK result would close a modal dialog under Mono before
+				// the key is checked.
 				MessageBox.Show("Registration Successful", "IMS Registration");
+				DialogResult = DialogResult.OK;
 			}
 		}
 	}
