@@ -9,7 +9,7 @@ using System.IO;
 using System.Resources;
 using System.Globalization;
 using EVTADOR.Application;
-using DataDynamicsActiveReports.Toolbar;
+using DataDynamics.ActiveReports.Toolbar;
 using JRO;
 
 using System.Diagnostics;
@@ -642,8 +642,17 @@ namespace IMS
 
 			//	Create the temporary compacted DB
 			JetEngineClass jet = new JetEngineClass();
-			// The compacted copy goes to a temp file in the Jet 4.0 format (Engine Type 5).
-			jet.CompactDatabase(connectionString, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + tempFile + ";Jet OLEDB:Engine Type=5");
+			// The compacted copy goes to a temp file in the Jet 4.0 format (Engine Type 5). A
+			// database that cannot be compacted is reported as corrupt.
+			try
+			{
+				jet.CompactDatabase(connectionString, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + tempFile + ";Jet OLEDB:Engine Type=5");
+			}
+			catch(Exception)
+			{
+				Cursor.Current = Cursors.Default;
+				return false;
+			}
 
 			//	since we can not compact in place
 			File.Delete(dataPath + dbFile);
