@@ -140,7 +140,6 @@ namespace IMS
 			// 
 			// OKButton
 			// 
-			this.OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.OKButton.Location = new System.Drawing.Point(16, 79);
 			this.OKButton.Name = "OKButton";
 			this.OKButton.TabIndex = 10;
@@ -248,23 +247,26 @@ namespace IMS
 			//First, clear any errors that might already exist
 			ErrorProvider.SetError(AddressTextBox, string.Empty);
 			ErrorProvider.SetError(PortTextBox, string.Empty);
+			// OKButton has no DialogResult of its own (Mono closes a modal form as soon as one is
+			// set), so the form is closed with OK here, only when both checks pass.
+			DialogResult result = DialogResult.OK;
 			
 			//Validate the IP Address
 			if (!ValidateIPAddress())
 			{
 				//Report the error on the IP Address, and don't let the form exit
 				ErrorProvider.SetError(AddressTextBox, "Invalid IP Address");
-				// Setting None cancels the close that OKButton's DialogResult would cause. Both
-				// checks run, so both errors can show at once.
-				this.DialogResult = DialogResult.None;
+				// Both checks run, so both errors can show at once.
+				result = DialogResult.None;
 			}
 			
 			//Validate the port
 			if (!ValidatePort())
 			{
 				ErrorProvider.SetError(PortTextBox, "Invalid Port Number");
-				this.DialogResult = DialogResult.None;
+				result = DialogResult.None;
 			}
+			this.DialogResult = result;
 		}
 		#endregion
 	}
@@ -751,7 +753,7 @@ namespace IMS
 		/// </summary>
 		private void AllowUpdateCheckBox_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!settingSettings)
+			if ((!settingSettings) && (currentRow != null))
 			{
 				// This stores the text "Yes" or "No", the same values read back when an item is
 				// selected.
@@ -807,10 +809,12 @@ namespace IMS
 				item.SubItems[1].Text = "Open";
 			}
 			ConnectionListView.EndUpdate();
-			// Every row in the table is marked Open, matching every list item above.
+			// Every live row in the table is marked Open, matching every list item above; deleted
+			// rows cannot be written.
 			foreach (System.Data.DataRow row in dataTable.Rows)
 			{
-				row["State"] = "Open";
+				if (row.RowState != DataRowState.Deleted)
+					row["State"] = "Open";
 			}
 			ConnectDisconnectButton.Text = "Disconnect";
 		}
@@ -829,7 +833,8 @@ namespace IMS
 			ConnectionListView.EndUpdate();
 			foreach (System.Data.DataRow row in dataTable.Rows)
 			{
-				row["State"] = "Closed";
+				if (row.RowState != DataRowState.Deleted)
+					row["State"] = "Closed";
 			}
 			ConnectDisconnectButton.Text = "Connect";
 		}

@@ -148,13 +148,12 @@ namespace Sax.Communications
 
 		/// <summary>
 		/// Windows names serial ports COM1, COM2...; here COMn is the n-th serial device,
-		/// /dev/ttyS(n-1), unless a file of that name (a link to a device) is in the working
-		/// folder. Any other name is the device's path.
+		/// /dev/ttyS(n-1). Any other name is the device's path (a pseudo-terminal's, say).
 		/// </summary>
 		private static string DevicePath(string portName)
 		{
 			Match com = Regex.Match(portName, "^COM([0-9]+)$", RegexOptions.IgnoreCase);
-			if (!com.Success || File.Exists(portName))
+			if (!com.Success)
 				return portName;
 
 			return "/dev/ttyS" + (int.Parse(com.Groups[1].Value) - 1);
