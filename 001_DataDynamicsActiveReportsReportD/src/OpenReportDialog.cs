@@ -266,7 +266,7 @@ namespace DataDynamics.ActiveReports.ReportDesigner {
 							}
 							if (blnRepeat) {
 								arrRepNames.Add(drvTemp["ReportPath"].ToString());
-								int idxOfStart = drvTemp["ReportPath"].ToString().LastIndexOf("\\",drvTemp["ReportPath"].ToString().Length);
+								int idxOfStart = drvTemp["ReportPath"].ToString().LastIndexOfAny(new char[] {'\\', '/'});
 								if (idxOfStart != -1) {
 									int idxOfPeriod = drvTemp["ReportPath"].ToString().LastIndexOf(".");
 									// Shows the file name without folder or extension, for example
