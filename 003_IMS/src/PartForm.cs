@@ -1277,14 +1277,18 @@ namespace IMS {
             try {
                 // Total value is cost times inventory. For example, a cost of 2.5 with an
                 // inventory of 4 gives 10, shown as currency. An Int32 inventory beyond range
-                // raises OverflowException and is handled below; other parse failures are not
-                // caught here.
+                // raises OverflowException, and a part imported without a cost or an inventory
+                // FormatException; both are handled below.
                 double totalValue = Double.Parse(thisRow["Cost"].ToString(), CultureInfo.CurrentUICulture) * Int32.Parse(thisRow["Inventory"].ToString(), CultureInfo.CurrentUICulture);
                 TotalValueTextBox.Text = totalValue.ToString("C", CultureInfo.CurrentUICulture);
             }
             catch(OverflowException) {
                 // value too large to display
                 TotalValueTextBox.Text = "Out of Range";
+            }
+            catch(FormatException) {
+                // no value without a cost and an inventory
+                TotalValueTextBox.Text = String.Empty;
             }
 
             CustomerTextBox.Text = thisRow["Customer"].ToString();
@@ -1296,11 +1300,11 @@ namespace IMS {
             LastDateAccessedTextBox.Text = TruncateDateTime(thisRow["LastDateAccessed"].ToString());
 
             // The "0.#####" format shows up to five decimals with no trailing zeros. For example,
-            // 1.5 shows as "1.5" and 2 shows as "2".
-            String formattedUnitWeightPer1000 = String.Format("{0:0.#####}", float.Parse(thisRow["UnitWeightPer1000"].ToString(), CultureInfo.CurrentUICulture));
+            // 1.5 shows as "1.5" and 2 shows as "2"; a weight that was never set shows empty.
+            String formattedUnitWeightPer1000 = String.Format("{0:0.#####}", thisRow["UnitWeightPer1000"]);
             UnitWeightPer1000TextBox.Text = formattedUnitWeightPer1000;
             
-            String formattedTareWeight = String.Format("{0:0.#####}", float.Parse(thisRow["TareWeight"].ToString(), CultureInfo.CurrentUICulture));
+            String formattedTareWeight = String.Format("{0:0.#####}", thisRow["TareWeight"]);
             TareWeightTextBox.Text = formattedTareWeight;
             
             UserField1TextBox.Text = thisRow["UserField1"].ToString();

@@ -413,7 +413,9 @@ namespace IMS
 				// stops at the first failure.
 				if (!ValidateDatabase() || !ValidateRegistration())
 				{
-					Application.Exit();
+					// Queued: under Mono, Application.Exit while the form is still being shown
+					// ends IMS with an unhandled exception.
+					BeginInvoke(new MethodInvoker(Application.Exit));
 					return;
 				}
 

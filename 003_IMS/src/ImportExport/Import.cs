@@ -458,12 +458,12 @@ namespace IMS.ImportExport
 
 				if(runDemo)
 				{
-					int serverRecords = parts.RecordCount;
-					if(serverRecords + dataSet.Tables[0].Rows.Count > MAX_DEMO_RECORDS)
+					// The table already holds the stored parts, then the rows read from the file.
+					if(dataSet.Tables[0].Rows.Count > MAX_DEMO_RECORDS)
 					{
-						// Rows are deleted from the end of the table until stored records plus its
-						// row count are within MAX_DEMO_RECORDS.
-						while(serverRecords + dataSet.Tables[0].Rows.Count > MAX_DEMO_RECORDS)
+						// Rows are deleted from the end of the table until its row count is within
+						// MAX_DEMO_RECORDS.
+						while(dataSet.Tables[0].Rows.Count > MAX_DEMO_RECORDS)
 						{
 							int row = dataSet.Tables[0].Rows.Count - 1;
 							dataSet.Tables[0].Rows[row].Delete();
