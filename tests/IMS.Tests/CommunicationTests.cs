@@ -4,13 +4,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DIGI;
 using IMS.Communication;
 using NUnit.Framework;
+using static IMS.Tests.PrivateMembers;
 
 namespace IMS.Tests
 {
@@ -188,16 +188,6 @@ namespace IMS.Tests
 			Assert.AreEqual(saved.Count, Scalar("SELECT COUNT(*) FROM SerialPortTable"));
 		}
 
-		private static object Field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
-		private static void Click(object owner, string handler)
-		{
-			owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { null, EventArgs.Empty });
-		}
-
 		[Test, Apartment(ApartmentState.STA)]
 		public void OptionsPagesSaveOnOK()
 		{
@@ -209,14 +199,14 @@ namespace IMS.Tests
 			{
 				// The user picks Communication > Ethernet, so that page's list is shown.
 				options.Show();
-				TreeView tree = (TreeView)Field(options, "OptionTreeView");
+				TreeView tree = (TreeView)Get(options, "OptionTreeView");
 				tree.SelectedNode = tree.Nodes[0].Nodes[1];
-				object serial = Field(options, "serialPage"), ethernet = Field(options, "ethernetPage");
-				((ComboBox)Field(serial, "BaudRateComboBox")).SelectedIndex = 6;
-				((CheckBox)Field(serial, "AllowUpdateCheckBox")).Checked = true;
+				object serial = Get(options, "serialPage"), ethernet = Get(options, "ethernetPage");
+				((ComboBox)Get(serial, "BaudRateComboBox")).SelectedIndex = 6;
+				((CheckBox)Get(serial, "AllowUpdateCheckBox")).Checked = true;
 				Click(serial, "OpenAllButton_Click");
 
-				CheckBox allowUpdate = (CheckBox)Field(ethernet, "AllowUpdateCheckBox");
+				CheckBox allowUpdate = (CheckBox)Get(ethernet, "AllowUpdateCheckBox");
 				using (Dialogs dialogs = new Dialogs(Dialogs.Click("Yes"), form =>
 				{
 					int closing = 0;
@@ -240,7 +230,7 @@ namespace IMS.Tests
 				Click(ethernet, "ConnectAllButton_Click");
 				allowUpdate.Checked = false;
 				allowUpdate.Checked = true;
-				((TextBox)Field(Field(options, "userFieldLabelPage"), "UserField1LabelTextBox")).Text = "Colour";
+				((TextBox)Get(Get(options, "userFieldLabelPage"), "UserField1LabelTextBox")).Text = "Colour";
 				Click(options, "OKButton_Click");
 			}
 			Assert.IsTrue(refusedEmpty, "the address form closed on an empty address and port");

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using EVTADOR.Application;
 using NUnit.Framework;
 using static IMS.Tests.StartTests;
+using static IMS.Tests.PrivateMembers;
 
 namespace IMS.Tests
 {

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using static IMS.Tests.StartTests;
+using static IMS.Tests.PrivateMembers;
 
 namespace IMS.Tests
 {

@@ -9,6 +9,7 @@ using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.DataSources;
 using DataDynamics.ActiveReports.Export.Text;
 using NUnit.Framework;
+using static IMS.Tests.PrivateMembers;
 using ReportDocument = DataDynamics.ActiveReports.Document.Document;
 
 namespace IMS.Tests
@@ -43,11 +44,6 @@ namespace IMS.Tests
 			}
 		}
 
-		private static object Field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
 		/// <summary>
 		/// Opens the form on the data folder, selects the report and clicks the button whose
 		/// handler is named, answering the dialogs it shows.
@@ -55,11 +51,11 @@ namespace IMS.Tests
 		private void Click(string report, bool demo, string handler, params Action<Form>[] answers)
 		{
 			ReportForm form = new ReportForm(folder, db, demo);
-			((ListBox) Field(form, "ReportListBox")).SelectedItem = report;
+			((ListBox) Get(form, "ReportListBox")).SelectedItem = report;
 			using (Dialogs d = new Dialogs(answers))
 			{
 				seen = d.Seen;
-				typeof(ReportForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+				PrivateMembers.Click(form, handler);
 			}
 		}
 
@@ -77,7 +73,7 @@ namespace IMS.Tests
 			{
 				if (form is ReportViewerForm)
 				{
-					ReportDocument document = ((DataDynamics.ActiveReports.Viewer.Viewer) Field(form, "reportViewer")).Document;
+					ReportDocument document = ((DataDynamics.ActiveReports.Viewer.Viewer) Get(form, "reportViewer")).Document;
 					form.Dispose();
 					return Text(document);
 				}
@@ -95,13 +91,13 @@ namespace IMS.Tests
 		[Test]
 		public void ListsTheCopiedLayoutsAndTurnsPrintAndPreviewOffWithoutAny()
 		{
-			ListBox list = (ListBox) Field(new ReportForm(folder, db, false), "ReportListBox");
+			ListBox list = (ListBox) Get(new ReportForm(folder, db, false), "ReportListBox");
 			CollectionAssert.AreEquivalent(Layouts, list.Items);
 			Assert.IsNotNull(list.SelectedItem);
 
 			ReportForm empty = new ReportForm(Directory.CreateDirectory(Path.Combine(folder, "empty")).FullName, db, false);
-			Assert.IsFalse(((Button) Field(empty, "PrintButton")).Enabled);
-			Assert.IsFalse(((Button) Field(empty, "PreviewButton")).Enabled);
+			Assert.IsFalse(((Button) Get(empty, "PrintButton")).Enabled);
+			Assert.IsFalse(((Button) Get(empty, "PreviewButton")).Enabled);
 		}
 
 		[Test]

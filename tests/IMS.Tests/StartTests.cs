@@ -1,10 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
+using static IMS.Tests.PrivateMembers;
 
 namespace IMS.Tests
 {
@@ -26,27 +26,6 @@ namespace IMS.Tests
 			Set(main, "dataPath", folder + "\\");
 			main.dbConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(folder, "IMS.mdb");
 			return main;
-		}
-
-		public static object Get(object target, string field)
-		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		public static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		/// <summary>Calls a private method, such as the handler a click calls.</summary>
-		public static object Call(object target, string method, params object[] args)
-		{
-			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-		}
-
-		public static void Click(object target, string handler)
-		{
-			Call(target, handler, target, EventArgs.Empty);
 		}
 
 		[Test]
