@@ -37,6 +37,9 @@ namespace Sax.Communications
 		[DllImport("libc")]
 		private static extern IntPtr strerror(int errno);
 
+		[DllImport("libc")]
+		private static extern IntPtr ttyname(int fd);
+
 		private const int EACCES = 13;
 
 		private SerialOptions options = null;
@@ -90,7 +93,8 @@ namespace Sax.Communications
 			if (fd == -1)
 				throw LastError();
 
-			if (!set_attributes(fd, options.BaudRate, options.Parity, options.DataBits, (StopBits)options.StopBits, Handshake.None))
+			if (!set_attributes(fd, options.BaudRate, options.Parity, options.DataBits, (StopBits)options.StopBits, Handshake.None)
+				&& !IsPseudoTerminal())
 			{
 				IOException error = LastError();
 				Close();
@@ -144,6 +148,16 @@ namespace Sax.Communications
 
 			Close();
 			return false;
+		}
+
+		/// <summary>
+		/// A pseudo-terminal (an indicator's stand-in) holds no parity: Linux drops the bit, so
+		/// setting it up again changes nothing and fails. Such a port is used as it is.
+		/// </summary>
+		private bool IsPseudoTerminal()
+		{
+			string name = Marshal.PtrToStringAnsi(ttyname(fd));
+			return name != null && name.StartsWith("/dev/pts/");
 		}
 
 		/// <summary>
