@@ -152,13 +152,26 @@ namespace Engines
                     // When the server answered, its status description is reported instead of the
                     // generic exception message.
                     Error.WriteLine(((HttpWebResponse)webException.Response).StatusDescription);
+                    webException.Response.Close();
                 }
+                return;
+            }
+            catch(Exception exception)
+            {
+                // A blank line or one that is no URL is reported and skipped like a failed fetch.
+                Error.WriteLine(exception.Message);
                 return;
             }
             
             StreamReader    fetchReader     = new StreamReader(fetchStream);
-            Out.WriteLine(fetchReader.ReadToEnd());
-            fetchReader.Close();
+            try
+            {
+                Out.WriteLine(fetchReader.ReadToEnd());
+            }
+            finally
+            {
+                fetchReader.Close();
+            }
         }
 
         protected override bool ValidateArguments()

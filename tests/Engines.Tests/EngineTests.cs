@@ -104,6 +104,16 @@ namespace Engines.Tests
         }
 
         [Test]
+        public void FetchSkipsABlankInputLineAndGoesOnWithTheNextUrl()
+        {
+            string file = TempFile("fetched.txt");
+            File.WriteAllText(file, "fetched body");
+            Assert.AreEqual("fetched body\n", Run(new FetchEngine(), "\n" + new Uri(file).AbsoluteUri + "\n"));
+            Assert.IsNotEmpty(error.ToString());
+            File.Delete(file);
+        }
+
+        [Test]
         public void ReplaceAppliesTheExpressionWithGroupReferences()
         {
             Assert.AreEqual("b=a\nno match\n", Run(new ReplaceEngine(), "a=b\nno match\n", "(\\w)=(\\w)", "$2=$1"));
