@@ -158,7 +158,7 @@ namespace IMSDBConvert
 
 										// With exactly three arguments no start line is read and
 										// m_startLine stays 0, so no lines are skipped.
-										if (this.Arguments.Length == 4)
+										if (this.Arguments.Length >= 4)
 										{
 											// possible first line
 											if (this.Arguments[3].ToUpper().StartsWith("/STARTLINE:"))
