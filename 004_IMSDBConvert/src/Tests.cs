@@ -136,14 +136,13 @@ namespace IMSDBConvert
 
 			Assert.IsTrue(File.Exists(GetOutputFilename()));
 
-			StreamReader converted = new StreamReader(GetOutputFilename());
+			using (StreamReader converted = new StreamReader(GetOutputFilename()))
+			{
+				string nextLine = converted.ReadLine();
 
-			string nextLine = converted.ReadLine();
-
-			// check the number of delimiters for correctness
-			Assert.AreEqual(22,nextLine.Split(',').Length);
-
-			converted.Close();
+				// check the number of delimiters for correctness
+				Assert.AreEqual(22,nextLine.Split(',').Length);
+			}
 		}
 
 		/// <summary>
@@ -163,33 +162,32 @@ namespace IMSDBConvert
 
 			Assert.IsTrue(File.Exists(GetOutputFilename()));
 
-			StreamReader converted = new StreamReader(GetOutputFilename());
+			using (StreamReader converted = new StreamReader(GetOutputFilename()))
+			{
+				// Trailing commas pad the line out to 22 columns.
+				string packageItem = "110001,CSM-XX SHEET METAL SWITCH ACTUAT,,410-00062-00 REV-01,OR,,PP1001(ACT ACT001),,,,,,,,,,,,,,,";
+				// The double space is where the quoted comma was turned into a space.
+				string stiffenerItem = "110051,RED-03 SHEET METAL  STIFFENER BR,,110-00007-SUP REV-A01,ACKET,,PN2009(MET MET004),,,,,,,,,,,,,,,";
+				string nextLine;
 
-			// Trailing commas pad the line out to 22 columns.
-			string packageItem = "110001,CSM-XX SHEET METAL SWITCH ACTUAT,,410-00062-00 REV-01,OR,,PP1001(ACT ACT001),,,,,,,,,,,,,,,";
-			// The double space is where the quoted comma was turned into a space.
-			string stiffenerItem = "110051,RED-03 SHEET METAL  STIFFENER BR,,110-00007-SUP REV-A01,ACKET,,PN2009(MET MET004),,,,,,,,,,,,,,,";
-			string nextLine;
+				// first conversion result
+				nextLine = converted.ReadLine();
 
-			// first conversion result
-			nextLine = converted.ReadLine();
+				Assert.IsNotNull(nextLine);
+				Assert.AreEqual(packageItem,nextLine);
 
-			Assert.IsNotNull(nextLine);
-			Assert.AreEqual(packageItem,nextLine);
+				// second conversion result
+				nextLine = converted.ReadLine();
 
-			// second conversion result
-			nextLine = converted.ReadLine();
+				Assert.IsNotNull(nextLine);
+				Assert.AreEqual(stiffenerItem,nextLine);
 
-			Assert.IsNotNull(nextLine);
-			Assert.AreEqual(stiffenerItem,nextLine);
+				// should be at the end of the file
+				nextLine = converted.ReadLine();
 
-			// should be at the end of the file
-			nextLine = converted.ReadLine();
-
-			// The empty input line is left out, so only two lines are written.
-			Assert.IsNull(nextLine);
-
-			converted.Close();	
+				// The empty input line is left out, so only two lines are written.
+				Assert.IsNull(nextLine);
+			}
 
 		}
 
@@ -211,39 +209,38 @@ namespace IMSDBConvert
 	
 			Assert.IsTrue(File.Exists(GetOutputFilename()));
 
-			StreamReader converted = new StreamReader(GetOutputFilename());
+			using (StreamReader converted = new StreamReader(GetOutputFilename()))
+			{
+				// Map 2,6,,4,8,,10 applied to the header line picks its 2nd, 6th, 4th, 8th and 10th
+				// words.
+				string header = "represents,in,,header,file.,,end.,,,,,,,,,,,,,,,";
+				string packageItem = "110001,CSM-XX SHEET METAL SWITCH ACTUAT,,410-00062-00 REV-01,OR,,PP1001(ACT ACT001),,,,,,,,,,,,,,,";
+				string stiffenerItem = "110051,RED-03 SHEET METAL  STIFFENER BR,,110-00007-SUP REV-A01,ACKET,,PN2009(MET MET004),,,,,,,,,,,,,,,";
+				string nextLine;
 
-			// Map 2,6,,4,8,,10 applied to the header line picks its 2nd, 6th, 4th, 8th and 10th
-			// words.
-			string header = "represents,in,,header,file.,,end.,,,,,,,,,,,,,,,";
-			string packageItem = "110001,CSM-XX SHEET METAL SWITCH ACTUAT,,410-00062-00 REV-01,OR,,PP1001(ACT ACT001),,,,,,,,,,,,,,,";
-			string stiffenerItem = "110051,RED-03 SHEET METAL  STIFFENER BR,,110-00007-SUP REV-A01,ACKET,,PN2009(MET MET004),,,,,,,,,,,,,,,";
-			string nextLine;
+				// header result
+				nextLine = converted.ReadLine();
 
-			// header result
-			nextLine = converted.ReadLine();
+				Assert.IsNotNull(nextLine);
+				Assert.AreEqual(header,nextLine);
 
-			Assert.IsNotNull(nextLine);
-			Assert.AreEqual(header,nextLine);
+				// first conversion result
+				nextLine = converted.ReadLine();
 
-			// first conversion result
-			nextLine = converted.ReadLine();
+				Assert.IsNotNull(nextLine);
+				Assert.AreEqual(packageItem,nextLine);
 
-			Assert.IsNotNull(nextLine);
-			Assert.AreEqual(packageItem,nextLine);
+				// second conversion result
+				nextLine = converted.ReadLine();
 
-			// second conversion result
-			nextLine = converted.ReadLine();
+				Assert.IsNotNull(nextLine);
+				Assert.AreEqual(stiffenerItem,nextLine);
 
-			Assert.IsNotNull(nextLine);
-			Assert.AreEqual(stiffenerItem,nextLine);
+				// should be at the end of the file
+				nextLine = converted.ReadLine();
 
-			// should be at the end of the file
-			nextLine = converted.ReadLine();
-
-			Assert.IsNull(nextLine);
-
-			converted.Close();	
+				Assert.IsNull(nextLine);
+			}
 
 		}
 
