@@ -190,7 +190,7 @@ namespace DataDynamics.ActiveReports.ReportDesigner {
 							arTemp.SaveLayout(msSave);
 							msSave.Position = 0;
 							ParentFormHolder.SetReportViaStream(msSave);
-							ParentFormHolder.SetFileTitle(strAddInTag);
+							ParentFormHolder.SetFileTitle(strAddInTag.Substring(3));
 							// A freshly opened report starts out unmodified.
 							ParentFormHolder.ARDesignerIsDirty = false;
 							this.Close();
@@ -223,6 +223,7 @@ namespace DataDynamics.ActiveReports.ReportDesigner {
 				if (apAdds[i].Icon.Length > 0) {
 					System.Drawing.Icon icoTemp = new System.Drawing.Icon(apAdds[i].Icon);
 					imageDialog.Images.Add(icoTemp);					
+					icoTemp.Dispose();
 					// The icon was just appended, so its index is the last one in the image list.
 					lvRecent.Items.Add(apAdds[i].Name,imageDialog.Images.Count-1);					
 				} else {
@@ -269,12 +270,16 @@ namespace DataDynamics.ActiveReports.ReportDesigner {
 								int idxOfStart = drvTemp["ReportPath"].ToString().LastIndexOfAny(new char[] {'\\', '/'});
 								if (idxOfStart != -1) {
 									int idxOfPeriod = drvTemp["ReportPath"].ToString().LastIndexOf(".");
+									if (idxOfPeriod < idxOfStart) {
+										// No extension: the whole file name is shown.
+										idxOfPeriod = drvTemp["ReportPath"].ToString().Length;
+									}
 									// Shows the file name without folder or extension, for example
 									// "C:\R\Sales.rpx" becomes "Sales".
 									lvRecent.Items.Add(drvTemp["ReportPath"].ToString().Substring(idxOfStart+1,(idxOfPeriod-idxOfStart-1)),1);								
+									// The full path in the Tag is what the double-click handler opens.
+									lvRecent.Items[lvRecent.Items.Count-1].Tag = drvTemp["ReportPath"].ToString();
 								}
-								// The full path in the Tag is what the double-click handler opens.
-								lvRecent.Items[lvRecent.Items.Count-1].Tag = drvTemp["ReportPath"].ToString();
 							}
 						}
                     }

@@ -90,7 +90,7 @@ namespace DiamondReports.Tests
 			StringAssert.Contains("item Short Part Report | " + report, output);
 			StringAssert.Contains("title Diamond Reports - " + report, output);
 			StringAssert.Contains("item PartListAddIn | Add" + typeof(Program).Assembly.Location + "|" + typeof(PartListAddIn).FullName, output);
-			StringAssert.Contains("title Diamond Reports - Add" + typeof(Program).Assembly.Location, output);
+			StringAssert.Contains("title Diamond Reports - " + typeof(Program).Assembly.Location + "|" + typeof(PartListAddIn).FullName, output);
 			foreach (string opened in new string[] { "Short Part Report.txt", "PartListAddIn.txt" })
 			{
 				StringAssert.Contains("Hex Bolt", Read(opened));
