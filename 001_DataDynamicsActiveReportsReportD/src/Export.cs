@@ -499,10 +499,9 @@ namespace DataDynamics.ActiveReports.ReportDesigner
                 {
                     string fileName = PromptSaveFile("ActiveReports Document", ".rdf");
                     DataDynamics.ActiveReports.Document.Document doc = this.ParentFormHolder.ReportDocument;
-                    // This check comes after the file prompt, so the user can pick a file and
-                    // still get nothing saved when no document is loaded.
+                    // With no document loaded the export fails and the error below is shown.
                     if( doc == null )
-                        return;
+                        throw new InvalidOperationException("No report document is loaded.");
                     doc.Save(fileName, ((RdfDocumentSettings)exportComponent).RdfVersion);
                 }
             }
