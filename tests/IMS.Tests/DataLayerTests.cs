@@ -72,6 +72,17 @@ namespace IMS.Tests
 		}
 
 		[Test]
+		public void TransactionTableAddsAgainAfterAFailedInsert()
+		{
+			TransactionTable log = new TransactionTable(db);
+			TestDatabase.Execute(db, "ALTER TABLE Transactions RENAME TO OldTransactions");
+			Assert.Catch(delegate { log.Add("COM1", "A1", "Part A1", 3, '+', 12.5); });
+			TestDatabase.Execute(db, "ALTER TABLE OldTransactions RENAME TO Transactions");
+			log.Add("COM1", "A1", "Part A1", 2, '-', 10.0);
+			Assert.AreEqual(1, TestDatabase.Scalar(db, "SELECT COUNT(*) FROM Transactions"));
+		}
+
+		[Test]
 		public void CanUpdateOnlyWhereTheConnectionAllowsIt()
 		{
 			TestDatabase.Execute(db, "INSERT INTO SerialPortTable (PortName, AllowUpdate) VALUES ('COM1', 'Yes')");

@@ -51,13 +51,18 @@ namespace IMS.Database
 
 			// Perform the insert
 			OleDbCommand command		= new OleDbCommand();
-			command.Connection			= Connection;
-			command.CommandText			= BuildInsertCommand(command, device, idCode, partName, quantity, action, grossWeight);
-			command.ExecuteNonQuery();
-
-			// Clean up
-			command.Dispose();
-			Connection.Close();
+			try
+			{
+				command.Connection			= Connection;
+				command.CommandText			= BuildInsertCommand(command, device, idCode, partName, quantity, action, grossWeight);
+				command.ExecuteNonQuery();
+			}
+			finally
+			{
+				// Clean up
+				command.Dispose();
+				Connection.Close();
+			}
 		}
 		#endregion
 	}
