@@ -83,6 +83,17 @@ namespace IMS.Tests
 		}
 
 		[Test]
+		public void SerialConnectionTableWorksAfterSavingAPortThatExists()
+		{
+			TestDatabase.Execute(db, "INSERT INTO SerialPortTable (PortName, AllowUpdate) VALUES ('COM3', 'Yes')");
+			SerialConnection connection = new SerialConnection();
+			connection.Options = new SerialOptions("COM3", 9600, Parity.None, 8, CommStopBits.One, false, false, false, false, false, false);
+			SerialConnectionTable table = new SerialConnectionTable(db);
+			Assert.Catch(delegate { table.SaveConnections(new ArrayList { connection }); });
+			Assert.IsTrue(table.CanUpdate("COM3"));
+		}
+
+		[Test]
 		public void CanUpdateOnlyWhereTheConnectionAllowsIt()
 		{
 			TestDatabase.Execute(db, "INSERT INTO SerialPortTable (PortName, AllowUpdate) VALUES ('COM1', 'Yes')");

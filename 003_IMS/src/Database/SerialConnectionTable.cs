@@ -41,33 +41,38 @@ namespace IMS.Database
 			DataTable table				= new DataTable("SerialPortTable");
 			table.Locale				= CultureInfo.InvariantCulture;
 
-			adapter.Fill(table);
-
-			foreach(SerialConnection connection in Connections)
+			try
 			{
-				DataRow row				= table.NewRow();
-				row["PortName"]			= connection.Options.PortName;
-				// Option values are written as numbers by parsing their string forms.
-				row["BaudRate"]			= int.Parse(connection.Options.BaudRate.ToString(), CultureInfo.InvariantCulture);
-				row["Parity"]			= connection.Options.Parity.ToString();
-				row["DataBits"]			= int.Parse(connection.Options.DataBits.ToString(), CultureInfo.InvariantCulture);
-				row["StopBits"]			= SerialConvert.CommStopBitsToNumericString(connection.Options.StopBits);
-				row["IndicatorType"]	= "DC-190";
-				row["State"]			= "Closed";
-				row["AllowUpdate"]		= "No";
+				adapter.Fill(table);
+
+				foreach(SerialConnection connection in Connections)
+				{
+					DataRow row				= table.NewRow();
+					row["PortName"]			= connection.Options.PortName;
+					// Option values are written as numbers by parsing their string forms.
+					row["BaudRate"]			= int.Parse(connection.Options.BaudRate.ToString(), CultureInfo.InvariantCulture);
+					row["Parity"]			= connection.Options.Parity.ToString();
+					row["DataBits"]			= int.Parse(connection.Options.DataBits.ToString(), CultureInfo.InvariantCulture);
+					row["StopBits"]			= SerialConvert.CommStopBitsToNumericString(connection.Options.StopBits);
+					row["IndicatorType"]	= "DC-190";
+					row["State"]			= "Closed";
+					row["AllowUpdate"]		= "No";
 				
-				// Add the row
-				table.Rows.Add(row);
+					// Add the row
+					table.Rows.Add(row);
+				}
+
+				// Update the database
+				adapter.Update(table);
 			}
-
-			// Update the database
-			adapter.Update(table);
-
-			// Clean up
-			adapter.Dispose();
-			builder.Dispose();
-			table.Dispose();
-			Connection.Close();
+			finally
+			{
+				// Clean up
+				adapter.Dispose();
+				builder.Dispose();
+				table.Dispose();
+				Connection.Close();
+			}
 		}
 
 		public bool CanUpdate(string Device)
