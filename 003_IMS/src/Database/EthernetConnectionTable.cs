@@ -37,11 +37,11 @@ namespace IMS.Database
 			OleDbCommand command		= new OleDbCommand("SELECT AllowUpdate FROM EthernetConnectionTable WHERE IPAddress = ?",
 															Connection);
 			command.Parameters.AddWithValue("@IPAddress", Device ?? String.Empty);
-			string update				= (string)command.ExecuteScalar();
+			string update				= command.ExecuteScalar() as string;
 			command.Dispose();
 			Connection.Close();
 
-			// A missing row gives null, which counts as not allowed.
+			// A missing row or a null AllowUpdate gives null, which counts as not allowed.
 			return (update == "Yes");
 		}
 	}

@@ -83,11 +83,11 @@ namespace IMS.Database
 			OleDbCommand command		= new OleDbCommand("SELECT AllowUpdate FROM SerialPortTable WHERE PortName = ?",
 															Connection);
 			command.Parameters.AddWithValue("@PortName", Device ?? String.Empty);
-			string update				= (string)command.ExecuteScalar();
+			string update				= command.ExecuteScalar() as string;
 			command.Dispose();
 			Connection.Close();
 
-			// A missing port row gives null, so updates stay off.
+			// A missing port row or a null AllowUpdate gives null, so updates stay off.
 			return (update == "Yes");
 		}
 	}
