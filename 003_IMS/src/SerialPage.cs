@@ -486,8 +486,8 @@ namespace IMS
 			try
 			{
 				// Writes every added, changed or deleted row through the builder's commands.
-				// ArgumentNullException and InvalidOperationException are reported in a message
-				// box.
+				// ArgumentNullException, InvalidOperationException and DBConcurrencyException are
+				// reported in a message box.
 				dataAdapter.Update(dataTable);
 			}
 			catch(ArgumentNullException error)
@@ -498,8 +498,9 @@ namespace IMS
 			{
 				MessageBox.Show("Error Saving Serial Connections:\n" + badThings.Message, "Save Error");
 			}
-			catch (DBConcurrencyException)
+			catch (DBConcurrencyException concurrency)
 			{
+				MessageBox.Show("Error Saving Serial Connections:\n" + concurrency.Message, "Save Error");
 			}
 		}
 
