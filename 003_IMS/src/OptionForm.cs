@@ -84,12 +84,13 @@ namespace IMS
 				{
 					components.Dispose();
 				}
-				// The pages and tree are disposed explicitly here; the connection opened in the
-				// constructor is not disposed in this method.
+				// The pages and tree are disposed explicitly here, then the connection opened in
+				// the constructor.
 				OptionTreeView.Dispose();
 				serialPage.Dispose();
 				ethernetPage.Dispose();
 				userFieldLabelPage.Dispose();
+				dbConnection.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -35,5 +35,16 @@ namespace IMS.Tests
 			}
 		}
 
+		[Test]
+		public void ClosingTheDialogClosesItsDatabaseConnection()
+		{
+			IDbConnection connection;
+			using (OptionForm options = new OptionForm(db))
+			{
+				connection = (IDbConnection)Get(options, "dbConnection");
+				Assert.AreEqual(ConnectionState.Open, connection.State);
+			}
+			Assert.AreEqual(ConnectionState.Closed, connection.State);
+		}
 	}
 }
