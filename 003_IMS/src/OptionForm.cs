@@ -69,7 +69,7 @@ namespace IMS
 			OptionTreeView.ExpandAll();
 
 			// Set the default tree node
-			OptionTreeView.SelectedNode = new TreeNode("Communication");
+			OptionTreeView.SelectedNode = OptionTreeView.Nodes[0];
 		}
 
 		
