@@ -787,6 +787,7 @@ namespace IMS
 			}
 			catch (System.Exception err)
 			{
+				client.Close();
 				dialog.Close();
 				dialog.Dispose();
 				MessageBox.Show(err.Message, "Connect Error");
