@@ -93,7 +93,7 @@ namespace Sax.Communications
 		{
 			// Both the numeric form and the spelled name are accepted, e.g. "1.5" or
 			// "onepointfive".
-			switch (stopBits.ToUpper(CultureInfo.CurrentUICulture))
+			switch (stopBits.ToUpper(CultureInfo.InvariantCulture))
 			{
 				case "1" :
 				case "ONE" :
