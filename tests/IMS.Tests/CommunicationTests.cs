@@ -166,6 +166,30 @@ namespace IMS.Tests
 		}
 
 		[TestCase("Serial"), TestCase("Ethernet")]
+		public void AQueryForAPartWithNoWeightIsNotAnsweredAndLeavesThePartFree(string kind)
+		{
+			Start(kind, "No");
+			TestDatabase.Execute(db, "UPDATE PartTable SET UnitWeightPer1000 = NULL");
+			Send("?3A1\r\n");
+			Send("+3A1\rI5\r\n");
+			Assert.AreEqual(new[] { device + "|?A1|0", device + "|+A1|5" }, Handled());
+			Assert.AreEqual(15, Scalar("SELECT Inventory FROM PartTable"));
+		}
+
+		[TestCase("Serial"), TestCase("Ethernet")]
+		public void AStockChangeIsLoggedWithABadWeightAndNotLoggedWhenTheDatabaseRejectsIt(string kind)
+		{
+			Start(kind, "No");
+			Send("+3A1\rI5\rA4x\r\n");
+			Assert.AreEqual(new[] { device + "|+A1|5" }, Handled());
+			TestDatabase.Execute(db, "CREATE TRIGGER Locked BEFORE UPDATE ON PartTable BEGIN SELECT RAISE(ABORT, 'locked'); END");
+			Send("-3A1\rI2\r\n");
+			Assert.AreEqual(new[] { device + "|-A1|2" }, Handled());
+			Assert.AreEqual(15, Scalar("SELECT Inventory FROM PartTable"));
+			Assert.AreEqual(logged + "|5|+|0.0", Scalar("SELECT group_concat(Device || '|' || Quantity || '|' || Action || '|' || GrossWeight, ';') FROM Transactions"));
+		}
+
+		[TestCase("Serial"), TestCase("Ethernet")]
 		public void AMissingOrBadQuantityIsReportedAsInvalidAndChangesNothing(string kind)
 		{
 			Start(kind, "No");

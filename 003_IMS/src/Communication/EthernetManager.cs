@@ -125,32 +125,38 @@ namespace IMS.Communication
 			// connections stay index-aligned.
 			WaitCallback waitCallback = new WaitCallback(this.OpenConnection);
 
-			while (ethernetConnectionReader.Read() == true)
+			try
 			{
-				TcpClientConnection connection = new TcpClientConnection();
-				connection.SetIPAddress(ethernetConnectionReader["IPAddress"].ToString());
-				connection.SetPort(int.Parse(ethernetConnectionReader["Port"].ToString(), CultureInfo.InvariantCulture));
-
-				// Only rows whose State is exactly "Open" are connected; other rows stay listed
-				// but closed.
-				if (ethernetConnectionReader["State"].ToString() == "Open")
+				while (ethernetConnectionReader.Read() == true)
 				{
-					// The count is raised before queuing so the wait loop below cannot see zero
-					// before the work item runs.
-					lock(this.threadCountObject)
+					TcpClientConnection connection = new TcpClientConnection();
+					connection.SetIPAddress(ethernetConnectionReader["IPAddress"].ToString());
+					connection.SetPort(int.Parse(ethernetConnectionReader["Port"].ToString(), CultureInfo.InvariantCulture));
+
+					// Only rows whose State is exactly "Open" are connected; other rows stay listed
+					// but closed.
+					if (ethernetConnectionReader["State"].ToString() == "Open")
 					{
-						this.openingCount++;
+						// The count is raised before queuing so the wait loop below cannot see zero
+						// before the work item runs.
+						lock(this.threadCountObject)
+						{
+							this.openingCount++;
+						}
+
+						ThreadPool.QueueUserWorkItem(waitCallback, connection);
 					}
 
-					ThreadPool.QueueUserWorkItem(waitCallback, connection);
+					indicatorType.Add(ethernetConnectionReader["IndicatorType"].ToString());
+					connections.Add(connection);
 				}
-
-				indicatorType.Add(ethernetConnectionReader["IndicatorType"].ToString());
-				connections.Add(connection);
 			}
-
-			ethernetConnectionReader.Close();
-			ethernetConnectionTable.Dispose();
+			finally
+			{
+				// Closed also when a row fails, e.g. a malformed port.
+				ethernetConnectionReader.Close();
+				ethernetConnectionTable.Dispose();
+			}
 
 			bool allConnectionsAttempted = false;
 
@@ -304,19 +310,28 @@ namespace IMS.Communication
 										case '*' :
 										{
 											PartTable partTable = new PartTable(this.dbConnectionString);
-											partTable.UpdateInventory(idCode, int.Parse(quantity, CultureInfo.InvariantCulture), commandToken);
+											bool updated = true;
+											try
+											{
+												partTable.UpdateInventory(idCode, int.Parse(quantity, CultureInfo.InvariantCulture), commandToken);
+											}
+											catch(Exception)
+											{
+												// A change the database rejects is not logged as a transaction.
+												updated = false;
+											}
 											partTable.Dispose();
 
-											if (this.transactionTable != null)
+											if (updated && this.transactionTable != null)
 											{
-												// A missing price field 'A' is logged as 0.0.
-												string price = DIGI.Parse.GetField(command, 'A');
-												if (price.Length == 0)
+												// A missing or non-numeric price field 'A' is logged as 0.0.
+												double price;
+												if (double.TryParse(DIGI.Parse.GetField(command, 'A'), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out price) == false)
 												{
-													price = "0.0";
+													price = 0.0;
 												}
 												string operatorID = DIGI.Parse.GetField(command, 'N');
-												this.transactionTable.Add(conn.GetIPAddress(), idCode, operatorID, int.Parse(quantity, CultureInfo.InvariantCulture), commandToken, double.Parse(price, CultureInfo.InvariantCulture));
+												this.transactionTable.Add(conn.GetIPAddress(), idCode, operatorID, int.Parse(quantity, CultureInfo.InvariantCulture), commandToken, price);
 											}
 											break;
 										}
@@ -353,9 +368,13 @@ namespace IMS.Communication
 			// The log file is opened and closed around each entry.
 			if (endCharFound && this.ethernetLog != null)
 			{
-				this.ethernetLog.Open("EthernetLog.log");
-				this.ethernetLog.Log("Received: '" + command + "' FROM '" + connection.GetIPAddress() + ":" + connection.GetPort().ToString());
-				this.ethernetLog.Close();
+				// Locked, as part-data replies log from pool threads.
+				lock(this.ethernetLog)
+				{
+					this.ethernetLog.Open("EthernetLog.log");
+					this.ethernetLog.Log("Received: '" + command + "' FROM '" + connection.GetIPAddress() + ":" + connection.GetPort().ToString());
+					this.ethernetLog.Close();
+				}
 			}
 
 			return endCharFound;
@@ -380,8 +399,21 @@ namespace IMS.Communication
 				partTable = new PartTable(this.dbConnectionString);
 				part = partTable.GetPart(idCode);
 			}
-			catch(Exception)
+			catch(Exception exception)
 			{
+				if (partTable != null)
+				{
+					partTable.Dispose();
+				}
+				if (this.ethernetLog != null)
+				{
+					lock(this.ethernetLog)
+					{
+						this.ethernetLog.Open("EthernetLog.log");
+						this.ethernetLog.Log("Part '" + idCode + "' not read: " + exception.Message);
+						this.ethernetLog.Close();
+					}
+				}
 				lock(this.syncObject)
 				{
 					sendingPartDataCount--;
@@ -390,53 +422,65 @@ namespace IMS.Communication
 			}
 			
 
-			if (part.Read() == true)
+			try
 			{
-			    // Ordinals 5 and 6 depend on GetPart's column order.
-			    double retailPrice = part.GetDouble(5);
-			    // Three decimals with no leading zero, e.g. 2.5 gives "2.500" and 0.5 gives
-			    // ".500".
-			    string pro = string.Format(CultureInfo.InvariantCulture, "{0:.000}", retailPrice);
-
-			    string lotNumber = part["LotNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
-
-			    double promoPrice = part.GetDouble(6);
-			    string rtl = string.Format(CultureInfo.InvariantCulture, "{0:.000}", promoPrice);
-			    
-			    string description = part["AltPartNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
-			    string descriptionLine2 = part["PartName"].ToString().ToUpper(CultureInfo.InvariantCulture);
-
-				// The reader is closed before the slow writes so it is not held open for the
-				// sends.
-				part.Close();
-
-				connection.Write('1' + pro + '\r');
-				// Each field is followed by a 1.25 s pause, so one reply takes about 6.25 s of
-				// pool-thread time.
-				Thread.Sleep(1250);
-				connection.Write('E' + lotNumber + '\r');
-				Thread.Sleep(1250);
-				connection.Write('4' + rtl + '\r');
-				Thread.Sleep(1250);
-				connection.Write('M' + description + '\r');
-				Thread.Sleep(1250);
-				connection.Write('N' + descriptionLine2 + '\r');
-				Thread.Sleep(1250);
-
-				if (this.ethernetLog != null)
+				if (part.Read() == true)
 				{
-					this.ethernetLog.Open("EthernetLog.log");
-					this.ethernetLog.Log("Sent:\n");
-					this.ethernetLog.Log("\t" + '1' + pro + "<CR>");
-					this.ethernetLog.Log("\t" + 'E' + lotNumber + "<CR>");
-					this.ethernetLog.Log("\t" + '4' + rtl + "<CR>");
-					this.ethernetLog.Log("\t" + 'M' + description + "<CR>");
-					this.ethernetLog.Log("\t" + 'N' + descriptionLine2 + "<CR>");
-					this.ethernetLog.Close();
+				    // Ordinals 5 and 6 depend on GetPart's column order.
+				    double retailPrice = part.GetDouble(5);
+				    // Three decimals with no leading zero, e.g. 2.5 gives "2.500" and 0.5 gives
+				    // ".500".
+				    string pro = string.Format(CultureInfo.InvariantCulture, "{0:.000}", retailPrice);
+
+				    string lotNumber = part["LotNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
+
+				    double promoPrice = part.GetDouble(6);
+				    string rtl = string.Format(CultureInfo.InvariantCulture, "{0:.000}", promoPrice);
+			    
+				    string description = part["AltPartNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
+				    string descriptionLine2 = part["PartName"].ToString().ToUpper(CultureInfo.InvariantCulture);
+
+					// The reader is closed before the slow writes so it is not held open for the
+					// sends.
+					part.Close();
+
+					connection.Write('1' + pro + '\r');
+					// Each field is followed by a 1.25 s pause, so one reply takes about 6.25 s of
+					// pool-thread time.
+					Thread.Sleep(1250);
+					connection.Write('E' + lotNumber + '\r');
+					Thread.Sleep(1250);
+					connection.Write('4' + rtl + '\r');
+					Thread.Sleep(1250);
+					connection.Write('M' + description + '\r');
+					Thread.Sleep(1250);
+					connection.Write('N' + descriptionLine2 + '\r');
+					Thread.Sleep(1250);
+
+					if (this.ethernetLog != null)
+					{
+						lock(this.ethernetLog)
+						{
+							this.ethernetLog.Open("EthernetLog.log");
+							this.ethernetLog.Log("Sent:\n");
+							this.ethernetLog.Log("\t" + '1' + pro + "<CR>");
+							this.ethernetLog.Log("\t" + 'E' + lotNumber + "<CR>");
+							this.ethernetLog.Log("\t" + '4' + rtl + "<CR>");
+							this.ethernetLog.Log("\t" + 'M' + description + "<CR>");
+							this.ethernetLog.Log("\t" + 'N' + descriptionLine2 + "<CR>");
+							this.ethernetLog.Close();
+						}
+					}
+				}
+				else
+				{
+					part.Close();
 				}
 			}
-			else
+			catch(Exception)
 			{
+				// A part field that cannot be read, such as a null weight, or a connection that
+				// fails while replying ends the reply.
 				part.Close();
 			}
 

@@ -282,20 +282,29 @@ namespace IMS.Communication
 									{
 										// Update the inventory data
 										PartTable part			= new PartTable(dbConnectionString);
-										// strQuantity was validated above, so this parse cannot
-										// fail here.
-										part.UpdateInventory(idCode, int.Parse(strQuantity, CultureInfo.InvariantCulture), action);
+										bool updated			= true;
+										try
+										{
+											// strQuantity was validated above, so this parse cannot
+											// fail here.
+											part.UpdateInventory(idCode, int.Parse(strQuantity, CultureInfo.InvariantCulture), action);
+										}
+										catch(System.Exception)
+										{
+											// A change the database rejects is not logged
+											updated				= false;
+										}
 
 										part.Dispose();
 
 										// See if we are logging data
-										if(transactionTable != null)
+										if(updated && (transactionTable != null))
 										{
-											// If the gross weight field 'A' is missing, the log
-											// records 0.0.
-											string strGrossWeight	= DIGI.Parse.GetField(data, 'A');
-											if(strGrossWeight.Length == 0)
-												strGrossWeight			= "0.0";
+											// If the gross weight field 'A' is missing or not a
+											// number, the log records 0.0.
+											double grossWeight;
+											if(!double.TryParse(DIGI.Parse.GetField(data, 'A'), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out grossWeight))
+												grossWeight				= 0.0;
 
 											string partName			= DIGI.Parse.GetField(data, 'N');
 												
@@ -304,7 +313,7 @@ namespace IMS.Communication
 																 partName,
 																 int.Parse(strQuantity, CultureInfo.InvariantCulture),
 																 action,
-																 double.Parse(strGrossWeight, CultureInfo.InvariantCulture));
+																 grossWeight);
 										}
 									}
 								}
@@ -350,9 +359,13 @@ namespace IMS.Communication
 			// If the data log is active, record the events
 			if(recordCommandData && (serialLog != null))
 			{
-				serialLog.Open("SerialLog.log");
-				serialLog.Log("Received: '" + command + "' From '" + connection.Options.PortName + "'");
-				serialLog.Close();
+				// Locked, as part transfers log from pool threads
+				lock(serialLog)
+				{
+					serialLog.Open("SerialLog.log");
+					serialLog.Log("Received: '" + command + "' From '" + connection.Options.PortName + "'");
+					serialLog.Close();
+				}
 			}
 
 			return recordCommandData;
@@ -381,11 +394,21 @@ namespace IMS.Communication
 				part					= new PartTable(dbConnectionString);
 				reader					= part.GetPart(idCode);
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				// Release the pending transfer and exit the thread
 				if(part != null)
 					part.Dispose();
+
+				if(serialLog != null)
+				{
+					lock(serialLog)
+					{
+						serialLog.Open("SerialLog.log");
+						serialLog.Log("Part '" + idCode + "' not read: " + e.Message);
+						serialLog.Close();
+					}
+				}
 
 				// Every exit path must decrement the counter, or the monitor thread never finishes
 				// shutting down.
@@ -396,53 +419,65 @@ namespace IMS.Communication
 				return;
 			}
 
-			if (reader.Read())
+			try
 			{
-				// Ordinals 5 and 6 are UnitWeightPer1000 and TareWeight, in the column order of
-				// GetPart's SELECT.
-				double weightPer1000	= reader.GetDouble(5);
-				// Format gives three decimals with no forced leading digit, e.g. 12.5 gives
-				// "12.500" and 0.25 gives ".250".
-				string strWeightPer1000	= String.Format(CultureInfo.InvariantCulture, "{0:.000}", weightPer1000);
-				// The 'E' field sends LotNumber, not the Threshold column.
-				string threshold		= reader["LotNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
-				double tareWeight		= reader.GetDouble(6);
-				string strTareWeight	= String.Format(CultureInfo.InvariantCulture, "{0:.000}", tareWeight);
-				string altItemNumber	= reader["AltPartNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
-				string partName		= reader["PartName"].ToString().ToUpper(CultureInfo.InvariantCulture);
-				reader.Close();
-
-				connection.Write('1'.ToString(CultureInfo.InvariantCulture) + strWeightPer1000 + "\r");
-				// Each field is followed by a 1.25 s pause, so one lookup takes about 6.25 s and
-				// ties up a pool thread for that time.
-				Thread.Sleep(1250);
-
-				connection.Write('E'.ToString(CultureInfo.InvariantCulture) + threshold + "\r");
-				Thread.Sleep(1250);
-
-				connection.Write('4'.ToString(CultureInfo.InvariantCulture) + strTareWeight + "\r");
-				Thread.Sleep(1250);
-
-				connection.Write('M'.ToString(CultureInfo.InvariantCulture) + altItemNumber + "\r");
-				Thread.Sleep(1250);
-
-				connection.Write('N'.ToString(CultureInfo.InvariantCulture) + partName + "\r");
-				Thread.Sleep(1250);
-
-				if(serialLog != null)
+				if (reader.Read())
 				{
-					serialLog.Open("SerialLog.log");
-					serialLog.Log("Sent:");
-					serialLog.Log("\t" + '1'.ToString(CultureInfo.InvariantCulture) + strWeightPer1000 + "<CR>");
-					serialLog.Log("\t" + 'E'.ToString(CultureInfo.InvariantCulture) + threshold + "<CR>");
-					serialLog.Log("\t" + '4'.ToString(CultureInfo.InvariantCulture) + strTareWeight + "<CR>");
-					serialLog.Log("\t" + 'M'.ToString(CultureInfo.InvariantCulture) + altItemNumber + "<CR>");
-					serialLog.Log("\t" + 'N'.ToString(CultureInfo.InvariantCulture) + partName + "<CR>");
-					serialLog.Close();
+					// Ordinals 5 and 6 are UnitWeightPer1000 and TareWeight, in the column order of
+					// GetPart's SELECT.
+					double weightPer1000	= reader.GetDouble(5);
+					// Format gives three decimals with no forced leading digit, e.g. 12.5 gives
+					// "12.500" and 0.25 gives ".250".
+					string strWeightPer1000	= String.Format(CultureInfo.InvariantCulture, "{0:.000}", weightPer1000);
+					// The 'E' field sends LotNumber, not the Threshold column.
+					string threshold		= reader["LotNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
+					double tareWeight		= reader.GetDouble(6);
+					string strTareWeight	= String.Format(CultureInfo.InvariantCulture, "{0:.000}", tareWeight);
+					string altItemNumber	= reader["AltPartNumber"].ToString().ToUpper(CultureInfo.InvariantCulture);
+					string partName		= reader["PartName"].ToString().ToUpper(CultureInfo.InvariantCulture);
+					reader.Close();
+
+					connection.Write('1'.ToString(CultureInfo.InvariantCulture) + strWeightPer1000 + "\r");
+					// Each field is followed by a 1.25 s pause, so one lookup takes about 6.25 s and
+					// ties up a pool thread for that time.
+					Thread.Sleep(1250);
+
+					connection.Write('E'.ToString(CultureInfo.InvariantCulture) + threshold + "\r");
+					Thread.Sleep(1250);
+
+					connection.Write('4'.ToString(CultureInfo.InvariantCulture) + strTareWeight + "\r");
+					Thread.Sleep(1250);
+
+					connection.Write('M'.ToString(CultureInfo.InvariantCulture) + altItemNumber + "\r");
+					Thread.Sleep(1250);
+
+					connection.Write('N'.ToString(CultureInfo.InvariantCulture) + partName + "\r");
+					Thread.Sleep(1250);
+
+					if(serialLog != null)
+					{
+						lock(serialLog)
+						{
+							serialLog.Open("SerialLog.log");
+							serialLog.Log("Sent:");
+							serialLog.Log("\t" + '1'.ToString(CultureInfo.InvariantCulture) + strWeightPer1000 + "<CR>");
+							serialLog.Log("\t" + 'E'.ToString(CultureInfo.InvariantCulture) + threshold + "<CR>");
+							serialLog.Log("\t" + '4'.ToString(CultureInfo.InvariantCulture) + strTareWeight + "<CR>");
+							serialLog.Log("\t" + 'M'.ToString(CultureInfo.InvariantCulture) + altItemNumber + "<CR>");
+							serialLog.Log("\t" + 'N'.ToString(CultureInfo.InvariantCulture) + partName + "<CR>");
+							serialLog.Close();
+						}
+					}
+				}
+				else
+				{
+					reader.Close();
 				}
 			}
-			else
+			catch (Exception)
 			{
+				// A field that cannot be read, such as a null weight, or a port that fails
+				// mid-transfer ends the transfer
 				reader.Close();
 			}
 

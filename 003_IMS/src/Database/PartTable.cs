@@ -106,12 +106,9 @@ namespace IMS.Database
 				// Update the table
 				table.Rows[0]["LastDateAccessed"]= DateTime.Now.ToShortDateString();
 
-				try
-				{
-					// Update errors are swallowed, so a failed stock change is not reported.
-					da.Update(table);
-				}
-				catch{}
+				// An update the database rejects throws to the caller, which still disposes this
+				// instance.
+				da.Update(table);
 			}
 
 			// Free the resources
