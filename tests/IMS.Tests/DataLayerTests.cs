@@ -105,5 +105,29 @@ namespace IMS.Tests
 			Assert.IsFalse(new EthernetConnectionTable(db).CanUpdate("127.0.0.2"));
 			Assert.IsFalse(new EthernetConnectionTable(db).CanUpdate("127.0.0.3"));
 		}
+
+		[Test]
+		public void StockChangesMadeAtOnceFromTwoIndicatorsAreAllKept()
+		{
+			// The serial and the Ethernet monitor threads each change stock through a PartTable of
+			// their own.
+			System.Threading.Thread[] indicators = new System.Threading.Thread[2];
+			for (int i = 0; i < indicators.Length; i++)
+			{
+				indicators[i] = new System.Threading.Thread(() =>
+				{
+					for (int n = 0; n < 20; n++)
+					{
+						PartTable part = new PartTable(db);
+						part.UpdateInventory("A1", 1, '+');
+						part.Dispose();
+					}
+				});
+				indicators[i].Start();
+			}
+			foreach (System.Threading.Thread indicator in indicators)
+				indicator.Join();
+			Assert.AreEqual(50, Inventory("A1"));
+		}
 	}
 }

@@ -16,6 +16,11 @@ namespace IMS.Database
 		/// </summary>
 		private OleDbDataAdapter da				= null;
 		private OleDbCommandBuilder cb			= null;		
+		/// <summary>
+		/// Held while UpdateInventory reads, changes and writes back the stock, so changes made at
+		/// once by the serial and the Ethernet monitor threads are all kept.
+		/// </summary>
+		private static object inventoryLock	= new object();
 
 		public PartTable(string ConnectionString) : base (ConnectionString)
 		{
@@ -75,47 +80,50 @@ namespace IMS.Database
 
 		public void UpdateInventory(string idCode, int quantity, char action)
 		{
-			// Must rebuild the insert command every time because of the date
-			DataTable table					= new DataTable();
-			OleDbDataAdapter da				= new OleDbDataAdapter("SELECT IDCode, Inventory, LastDateAccessed FROM PartTable WHERE IDCode = ?", Connection);
-			da.SelectCommand.Parameters.AddWithValue("@IDCode", idCode ?? String.Empty);
-			da.Fill(table);
-			OleDbCommandBuilder cb			= new OleDbCommandBuilder(da);
-
-			// The row exists
-			if (table.Rows.Count == 1)
+			lock(inventoryLock)
 			{
-				// A '*' action changes no stock; it only stamps LastDateAccessed.
-				int currentInventory		= int.Parse(table.Rows[0]["Inventory"].ToString(), CultureInfo.InvariantCulture);
+				// Must rebuild the insert command every time because of the date
+				DataTable table					= new DataTable();
+				OleDbDataAdapter da				= new OleDbDataAdapter("SELECT IDCode, Inventory, LastDateAccessed FROM PartTable WHERE IDCode = ?", Connection);
+				da.SelectCommand.Parameters.AddWithValue("@IDCode", idCode ?? String.Empty);
+				da.Fill(table);
+				OleDbCommandBuilder cb			= new OleDbCommandBuilder(da);
 
-				if (action == '+')
-					currentInventory		+= quantity;
-				else if (action == '-')
-					currentInventory		-= quantity;
-
-				if(action != '*')
+				// The row exists
+				if (table.Rows.Count == 1)
 				{
-					// Stock is kept at zero or above; e.g. 5 minus 8 gives 0, not -3.
-					if (currentInventory < 0)
-						currentInventory	= 0;
+					// A '*' action changes no stock; it only stamps LastDateAccessed.
+					int currentInventory		= int.Parse(table.Rows[0]["Inventory"].ToString(), CultureInfo.InvariantCulture);
+
+					if (action == '+')
+						currentInventory		+= quantity;
+					else if (action == '-')
+						currentInventory		-= quantity;
+
+					if(action != '*')
+					{
+						// Stock is kept at zero or above; e.g. 5 minus 8 gives 0, not -3.
+						if (currentInventory < 0)
+							currentInventory	= 0;
 			
+						// Update the table
+						table.Rows[0]["Inventory"]	= currentInventory;
+					}
+
 					// Update the table
-					table.Rows[0]["Inventory"]	= currentInventory;
+					table.Rows[0]["LastDateAccessed"]= DateTime.Now.ToShortDateString();
+
+					// An update the database rejects throws to the caller, which still disposes this
+					// instance.
+					da.Update(table);
 				}
 
-				// Update the table
-				table.Rows[0]["LastDateAccessed"]= DateTime.Now.ToShortDateString();
-
-				// An update the database rejects throws to the caller, which still disposes this
-				// instance.
-				da.Update(table);
+				// Free the resources
+				cb.Dispose();
+				da.Dispose();
+				Connection.Close();
+				table.Dispose();
 			}
-
-			// Free the resources
-			cb.Dispose();
-			da.Dispose();
-			Connection.Close();
-			table.Dispose();
 		}
 
 		public OleDbDataReader GetPart(string IdCode)
