@@ -71,6 +71,59 @@ namespace IMS.Tests
 		}
 
 		[Test]
+		public void ExportQuotesAFieldHoldingALineBreak()
+		{
+			TestDatabase.Execute(db, "INSERT INTO PartTable (IDCode, PartName, Inventory) VALUES ('B2', 'Nut' || char(13, 10) || 'hex', 7)");
+			string file = Path.Combine(folder, "parts.csv");
+			using (Dialogs d = new Dialogs(Dialogs.ChooseFile(file, 1), Dialogs.Click("OK")))
+			{
+				Export export = new Export(db, "SELECT * FROM PartTable");
+				export.ExportToFile();
+				export.Dispose();
+			}
+			StringAssert.StartsWith("B2,,,\"Nut\r\nhex\",", File.ReadAllText(file));
+		}
+
+		[Test]
+		public void XmlExportRunsTwiceAndReportsAFileItCannotWrite()
+		{
+			TestDatabase.AddPart(db, "A1", 4);
+			string file = Path.Combine(folder, "parts.xml");
+			Export export = new Export(db, "SELECT * FROM PartTable");
+			foreach (string name in new[] { file, Path.Combine(folder, "again.xml") })
+			{
+				using (Dialogs d = new Dialogs(Dialogs.ChooseFile(name, 3), Dialogs.Click("OK")))
+				{
+					export.ExportToFile();
+					Assert.AreEqual("Export Complete: 1 rows exported", d.Seen[1]);
+				}
+			}
+			StringAssert.Contains("<IDCode>A1</IDCode>", File.ReadAllText(Path.Combine(folder, "again.xml")));
+			using (Dialogs d = new Dialogs(Dialogs.ChooseFile(Path.Combine(folder, "missing", "parts.xml"), 3), Dialogs.Click("OK"), Dialogs.Click("OK")))
+			{
+				export.ExportToFile();
+				StringAssert.StartsWith("Export Error: ", d.Seen[1]);
+				Assert.AreEqual("Export Complete: 0 rows exported", d.Seen[2]);
+				Assert.AreEqual(Cursors.Default, Cursor.Current);
+			}
+			export.Dispose();
+		}
+
+		[Test]
+		public void DigiImsImportReportsAFileItCannotRead()
+		{
+			string notDigi = Write("notdigi.mdb", "not a database");
+			string fewColumns = TestDatabase.CreateFile(Path.Combine(folder, "few"));
+			TestDatabase.Execute("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fewColumns, "CREATE TABLE [DIGI IMS] (Field1 VARCHAR(32)); INSERT INTO [DIGI IMS] VALUES ('G1')");
+			foreach (string file in new[] { notDigi, fewColumns })
+			{
+				List<string> seen = Import(db, file, 4, false);
+				StringAssert.StartsWith("Import Error: Error importing Data:", seen[1], file);
+				Assert.AreEqual("Import Complete: 0 rows imported", seen[2], file);
+			}
+		}
+
+		[Test]
 		public void DigiImsDatabaseImportsAndLogsDuplicates()
 		{
 			TestDatabase.AddPart(db, "A1", 4);

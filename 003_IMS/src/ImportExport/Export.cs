@@ -130,7 +130,7 @@ namespace IMS.ImportExport
 					field					= buffer;
 
 					// Append double quotes if required
-					if(field.IndexOf(delimiter) > -1 || field.IndexOf('"') > -1)
+					if(field.IndexOf(delimiter) > -1 || field.IndexOf('"') > -1 || field.IndexOfAny(new char[] {'\r', '\n'}) > -1)
 						output.Write("\"" + field + "\"");
 					else
 						output.Write(field);
@@ -154,8 +154,7 @@ namespace IMS.ImportExport
 		{
 			DataSet dataSet				= new DataSet("PartTable DataSet");
 			dataSet.Locale				= CultureInfo.InvariantCulture;
-			// This attaches dataTable to the DataSet, so a second XML export on the same instance
-			// would fail.
+			// This attaches dataTable to the DataSet until the export ends.
 			dataSet.Tables.Add(dataTable);
 			dataSet.Namespace			= "PartTable DataSet";
 
@@ -179,9 +178,20 @@ namespace IMS.ImportExport
 				MessageBox.Show("Permission Error Writing File:\n" + se.Message, "Export Error");
 				return 0;
 			}
+			catch(Exception e)
+			{
+				status.Close();
+				status.Dispose();
+				status = null;
+
+				Cursor.Current				= Cursors.Default;
+				MessageBox.Show(e.Message, "Export Error");
+				return 0;
+			}
 			finally
 			{
-				// Disposing the DataSet does not remove the table from it.
+				// Disposing the DataSet does not remove the table from it, so it is removed here.
+				dataSet.Tables.Remove(dataTable);
 				dataSet.Dispose();
 			}
 

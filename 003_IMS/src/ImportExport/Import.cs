@@ -97,29 +97,33 @@ namespace IMS.ImportExport
 				// FilterIndex is one-based and follows the order of the Filter string: 1 CSV, 2
 				// tab text, 3 XML, 4 Access database. Reordering the filter entries means
 				// reordering these cases.
-				switch(importDialog.FilterIndex)
+				try
 				{
-					case 1:
-					  numItems = ImportText(importDialog.FileName, ',');
-					  break;
-					case 2:
-					  numItems = ImportText(importDialog.FileName, '\t');
-					  break;
-					case 3:
-					  numItems = ImportXML(importDialog.FileName);
-					  break;
-					case 4:
-					  numItems = ImportDIGIIMS(importDialog.FileName);
-					  break;
-					default:
-					  MessageBox.Show("Unrecognized file extension", "Import Parts");
-					  importDialog.Dispose();
-					  testStream.Close();
-					  return;
+					switch(importDialog.FilterIndex)
+					{
+						case 1:
+						  numItems = ImportText(importDialog.FileName, ',');
+						  break;
+						case 2:
+						  numItems = ImportText(importDialog.FileName, '\t');
+						  break;
+						case 3:
+						  numItems = ImportXML(importDialog.FileName);
+						  break;
+						case 4:
+						  numItems = ImportDIGIIMS(importDialog.FileName);
+						  break;
+						default:
+						  MessageBox.Show("Unrecognized file extension", "Import Parts");
+						  return;
+					}
+				}
+				finally
+				{
+					testStream.Close();
+					importDialog.Dispose();
 				}
 
-				testStream.Close();
-				importDialog.Dispose();
 				MessageBox.Show(numItems.ToString(CultureInfo.CurrentUICulture) + " rows imported", "Import Complete");
 			}
 		}
@@ -521,83 +525,102 @@ namespace IMS.ImportExport
 		private int ImportDIGIIMS(string fileName)
 		{
 			OleDbConnection importConnection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fileName);
-			importConnection.Open();
 
 			OleDbCommand myCommand = null;
 			OleDbDataReader reader = null;
 			File.Delete(Application.LocalUserAppDataPath + "\\Import.err");
 			bool duplicateError = false;
+			WorkingDialog importDialog = null;
 			
-			// The source table has generic columns named Field1 to Field15. The assignments below
-			// map them to the named part columns.
-			myCommand = new OleDbCommand("SELECT * FROM [DIGI IMS]", importConnection);
-            reader = myCommand.ExecuteReader();
-			
-			Cursor.Current = Cursors.WaitCursor;
-			WorkingDialog importDialog = new WorkingDialog("Importing Data...");
-			importDialog.Show();
-			importDialog.Update();		
-			int recordCount = parts.RecordCount;
-			while(reader.Read())
+			try
 			{
-				if(runDemo)
-					if(++recordCount > MAX_DEMO_RECORDS)
-					{
-						importDialog.Close();
-						importDialog.Dispose();
-						importDialog = null;
-						Cursor.Current = Cursors.Default;						
-						MessageBox.Show("IMS Demo version allows a maximum of " 
-										+ MAX_DEMO_RECORDS.ToString(CultureInfo.InvariantCulture) 
-										+ " parts","Import Truncated");
-						break;
-					}
+				importConnection.Open();
 
-				DataRow row = dataTable.NewRow();
-				row["IDCode"]		= reader["Field1"];
-				row["AltPartNumber"] = reader["Field2"];
-				row["PartName"]		= reader["Field7"];
-				row["LotNumber"]	= reader["Field3"];
-				row["Inventory"]	= reader["Field6"];
-				row["Location"]		= reader["Field9"];
-				row["Threshold"]	= reader["Field8"];
-				row["Cost"]			= reader["Field12"];
-				row["Customer"]		= reader["Field10"];
-				row["Supplier"]		= reader["Field11"];
-				// Both date columns are set to the import time instead of being read from the
-				// source.
-				row["DateEntered"]	= DateTime.Now.ToString();
-				row["LastDateAccessed"]		= DateTime.Now.ToString();
-				row["UnitWeightPer1000"]	= reader["Field4"];
-				row["TareWeight"]			= reader["Field5"];
-				row["UserField1"]			= reader["Field14"];
-				row["UserField2"]			= reader["Field15"];
-				
-				// Unlike the text import, any exception from Rows.Add is logged as a duplicate,
-				// including type and null errors.
-				try
+				// The source table has generic columns named Field1 to Field15. The assignments below
+				// map them to the named part columns.
+				myCommand = new OleDbCommand("SELECT * FROM [DIGI IMS]", importConnection);
+				reader = myCommand.ExecuteReader();
+			
+				Cursor.Current = Cursors.WaitCursor;
+				importDialog = new WorkingDialog("Importing Data...");
+				importDialog.Show();
+				importDialog.Update();		
+				int recordCount = parts.RecordCount;
+				while(reader.Read())
 				{
-					dataTable.Rows.Add(row);
-				}
-				catch
-				{
-					duplicateError = true;
-					StreamWriter errFile = new StreamWriter(Application.LocalUserAppDataPath + "\\Import.err", true, Encoding.ASCII);
-					bool first = true;
-
-					foreach(object field in row.ItemArray)
-					{
-						if(first)
+					if(runDemo)
+						if(++recordCount > MAX_DEMO_RECORDS)
 						{
-							first = false;
+							importDialog.Close();
+							importDialog.Dispose();
+							importDialog = null;
+							Cursor.Current = Cursors.Default;						
+							MessageBox.Show("IMS Demo version allows a maximum of " 
+											+ MAX_DEMO_RECORDS.ToString(CultureInfo.InvariantCulture) 
+											+ " parts","Import Truncated");
+							break;
 						}
-						else errFile.Write(",");
-						errFile.Write(field.ToString());
-					}
 
-					errFile.WriteLine("");
-					errFile.Close();
+					DataRow row = dataTable.NewRow();
+					row["IDCode"]		= reader["Field1"];
+					row["AltPartNumber"] = reader["Field2"];
+					row["PartName"]		= reader["Field7"];
+					row["LotNumber"]	= reader["Field3"];
+					row["Inventory"]	= reader["Field6"];
+					row["Location"]		= reader["Field9"];
+					row["Threshold"]	= reader["Field8"];
+					row["Cost"]			= reader["Field12"];
+					row["Customer"]		= reader["Field10"];
+					row["Supplier"]		= reader["Field11"];
+					// Both date columns are set to the import time instead of being read from the
+					// source.
+					row["DateEntered"]	= DateTime.Now.ToString();
+					row["LastDateAccessed"]		= DateTime.Now.ToString();
+					row["UnitWeightPer1000"]	= reader["Field4"];
+					row["TareWeight"]			= reader["Field5"];
+					row["UserField1"]			= reader["Field14"];
+					row["UserField2"]			= reader["Field15"];
+				
+					// Unlike the text import, any exception from Rows.Add is logged as a duplicate,
+					// including type and null errors.
+					try
+					{
+						dataTable.Rows.Add(row);
+					}
+					catch
+					{
+						duplicateError = true;
+						StreamWriter errFile = new StreamWriter(Application.LocalUserAppDataPath + "\\Import.err", true, Encoding.ASCII);
+						bool first = true;
+
+						foreach(object field in row.ItemArray)
+						{
+							if(first)
+							{
+								first = false;
+							}
+							else errFile.Write(",");
+							errFile.Write(field.ToString());
+						}
+
+						errFile.WriteLine("");
+						errFile.Close();
+					}
 				}
+			}
+			catch(Exception e)
+			{
+				if(importDialog != null)
+				{
+					importDialog.Close();
+					importDialog.Dispose();
+				}
+				Cursor.Current = Cursors.Default;
+				MessageBox.Show("Error importing Data:\n" + e.Message, "Import Error");
+				if(reader != null) reader.Close();
+				importConnection.Close();
+				importConnection.Dispose();
+				return 0;
 			}
 
 			reader.Close();
