@@ -53,14 +53,14 @@ namespace IMS
 			dbConnectionString = connectionString;
 			runDemo = demo;
 			LoadReportList();
-			// With no layouts there is nothing to select, so Print and Preview are turned off.
+			// With no layouts there is nothing to select, so Print, Preview and Export are turned off.
 			if (ReportListBox.Items.Count > 0)
 			{
 				ReportListBox.SelectedIndex = 0;
 			}
 			else
 			{
-				PrintButton.Enabled = PreviewButton.Enabled = false;
+				PrintButton.Enabled = PreviewButton.Enabled = ExportButton.Enabled = false;
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace IMS
 			foreach (FileInfo fileInfo in rptDirInfo.GetFiles("*.rpx"))
 			{
 				string rptName = fileInfo.Name;
-				rptName = rptName.Replace(".rpx", "");
+				rptName = Path.GetFileNameWithoutExtension(rptName);
 				ReportListBox.Items.Add(rptName);
 			}
 		}
@@ -198,7 +198,15 @@ namespace IMS
 			ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
 			report.DataSource = ds;
 			// Pages exist only after Run, so the demo stamp has to come after it.
-			report.Run();
+			try
+			{
+				report.Run();
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show("Error creating report:\n" + ex.Message, "Report Error");
+				return;
+			}
 			if (runDemo)
 			{
 				foreach (DataDynamics.ActiveReports.Document.Page page in report.Document.Pages)
@@ -221,7 +229,17 @@ namespace IMS
 			report.DataSource = ds;
 			// The wait cursor covers the viewer constructor, which runs the report.
 			Cursor.Current = Cursors.WaitCursor;
-			ReportViewerForm rptViewer = new ReportViewerForm(report, runDemo);
+			ReportViewerForm rptViewer;
+			try
+			{
+				rptViewer = new ReportViewerForm(report, runDemo);
+			}
+			catch (Exception)
+			{
+				// The viewer has already shown the error.
+				Cursor.Current = Cursors.Default;
+				return;
+			}
 			rptViewer.Show();
 			do 
 			{
@@ -260,7 +278,16 @@ namespace IMS
 				ds.ConnectionString = dbConnectionString;
 				ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
 				report.DataSource = ds;
-				report.Run();
+				try
+				{
+					report.Run();
+				}
+				catch (Exception ex)
+				{
+					Cursor.Current = Cursors.Default;
+					MessageBox.Show("Error creating report:\n" + ex.Message, "Report Error");
+					return;
+				}
 				if (runDemo)
 				{
 					foreach (DataDynamics.ActiveReports.Document.Page page in report.Document.Pages)

@@ -89,7 +89,7 @@ namespace IMS.Tests
 		}
 
 		[Test]
-		public void ListsTheCopiedLayoutsAndTurnsPrintAndPreviewOffWithoutAny()
+		public void ListsTheCopiedLayoutsAndTurnsPrintPreviewAndExportOffWithoutAny()
 		{
 			ListBox list = (ListBox) Get(new ReportForm(folder, db, false), "ReportListBox");
 			CollectionAssert.AreEquivalent(Layouts, list.Items);
@@ -98,6 +98,7 @@ namespace IMS.Tests
 			ReportForm empty = new ReportForm(Directory.CreateDirectory(Path.Combine(folder, "empty")).FullName, db, false);
 			Assert.IsFalse(((Button) Get(empty, "PrintButton")).Enabled);
 			Assert.IsFalse(((Button) Get(empty, "PreviewButton")).Enabled);
+			Assert.IsFalse(((Button) Get(empty, "ExportButton")).Enabled);
 		}
 
 		[Test]
@@ -120,7 +121,7 @@ namespace IMS.Tests
 		}
 
 		[Test]
-		public void PreviewOpensTheViewerShowingThePartsAndReportsAFailedRun()
+		public void PreviewOpensTheViewerShowingThePartsAndEachButtonReportsAFailedRun()
 		{
 			Click("Short Part Report", false, "PreviewButton_Click");
 			string shown = Previewed();
@@ -129,8 +130,13 @@ namespace IMS.Tests
 			StringAssert.DoesNotContain("Evaluation", shown);
 
 			db = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(folder, "Long Part Report.rpx");
-			Assert.Throws<TargetInvocationException>(() => Click("Long Part Report", false, "PreviewButton_Click", Dialogs.Click("OK")));
-			StringAssert.StartsWith("Report Error: Error creating report", seen[0]);
+			foreach (string handler in new string[] { "PreviewButton_Click", "PrintButton_Click", "ExportButton_Click" })
+			{
+				Action<Form> ok = Dialogs.Click("OK");
+				Click("Long Part Report", false, handler, handler == "ExportButton_Click" ? new[] { Dialogs.ChooseFile(Path.Combine(folder, "failed.html"), 1), ok } : new[] { ok });
+				StringAssert.StartsWith("Report Error: Error creating report", seen[seen.Count - 1], handler);
+				Assert.AreEqual(Cursors.Default, Cursor.Current, handler);
+			}
 			Assert.IsNull(Previewed());
 		}
 
