@@ -192,14 +192,14 @@ namespace IMS
 		private void PrintButton_Click(object sender, System.EventArgs e)
 		{
 			ActiveReport report = new ActiveReport();
-			report.LoadLayout(dataPath + @"\" + (string)ReportListBox.SelectedItem + ".rpx");
-			OleDBDataSource ds = new OleDBDataSource();
-			ds.ConnectionString = dbConnectionString;
-			ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
-			report.DataSource = ds;
 			// Pages exist only after Run, so the demo stamp has to come after it.
 			try
 			{
+				report.LoadLayout(dataPath + @"\" + (string)ReportListBox.SelectedItem + ".rpx");
+				OleDBDataSource ds = new OleDBDataSource();
+				ds.ConnectionString = dbConnectionString;
+				ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
+				report.DataSource = ds;
 				report.Run();
 			}
 			catch (Exception ex)
@@ -222,7 +222,15 @@ namespace IMS
 		private void PreviewButton_Click(object sender, System.EventArgs e)
 		{
 			ActiveReport report = new ActiveReport();
-			report.LoadLayout(dataPath + @"\" + (string)ReportListBox.SelectedItem + ".rpx");
+			try
+			{
+				report.LoadLayout(dataPath + @"\" + (string)ReportListBox.SelectedItem + ".rpx");
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show("Error creating report:\n" + ex.Message, "Report Error");
+				return;
+			}
 			OleDBDataSource ds = new OleDBDataSource();
 			ds.ConnectionString = dbConnectionString;
 			ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
@@ -273,13 +281,13 @@ namespace IMS
 			{
 				Cursor.Current = Cursors.WaitCursor;
 				ActiveReport report = new ActiveReport();
-				report.LoadLayout(dataPath + @"\" + (string)ReportListBox.SelectedItem + ".rpx");
-				OleDBDataSource ds = new OleDBDataSource();
-				ds.ConnectionString = dbConnectionString;
-				ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
-				report.DataSource = ds;
 				try
 				{
+					report.LoadLayout(dataPath + @"\" + (string)ReportListBox.SelectedItem + ".rpx");
+					OleDBDataSource ds = new OleDBDataSource();
+					ds.ConnectionString = dbConnectionString;
+					ds.SQL = "SELECT * FROM PartTable, UserFieldLabelTable";
+					report.DataSource = ds;
 					report.Run();
 				}
 				catch (Exception ex)

@@ -130,12 +130,16 @@ namespace IMS.Tests
 			StringAssert.DoesNotContain("Evaluation", shown);
 
 			db = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(folder, "Long Part Report.rpx");
-			foreach (string handler in new string[] { "PreviewButton_Click", "PrintButton_Click", "ExportButton_Click" })
+			File.WriteAllText(Path.Combine(folder, "Broken.rpx"), "not a layout");
+			foreach (string report in new string[] { "Long Part Report", "Broken" })
 			{
-				Action<Form> ok = Dialogs.Click("OK");
-				Click("Long Part Report", false, handler, handler == "ExportButton_Click" ? new[] { Dialogs.ChooseFile(Path.Combine(folder, "failed.html"), 1), ok } : new[] { ok });
-				StringAssert.StartsWith("Report Error: Error creating report", seen[seen.Count - 1], handler);
-				Assert.AreEqual(Cursors.Default, Cursor.Current, handler);
+				foreach (string handler in new string[] { "PreviewButton_Click", "PrintButton_Click", "ExportButton_Click" })
+				{
+					Action<Form> ok = Dialogs.Click("OK");
+					Click(report, false, handler, handler == "ExportButton_Click" ? new[] { Dialogs.ChooseFile(Path.Combine(folder, "failed.html"), 1), ok } : new[] { ok });
+					StringAssert.StartsWith("Report Error: Error creating report", seen[seen.Count - 1], report + " " + handler);
+					Assert.AreEqual(Cursors.Default, Cursor.Current, handler);
+				}
 			}
 			Assert.IsNull(Previewed());
 		}
