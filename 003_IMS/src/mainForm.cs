@@ -555,8 +555,9 @@ namespace IMS
 						//	Copy file
 						File.Copy(openFileDialog.FileName, dataPath + dbFileName, true);
 						MessageBox.Show("Restore Complete", "Database Restore");
+						return true;
 					}
-					return true;
+					break;
 				}
 				case DialogResult.No:
 				{
@@ -883,7 +884,11 @@ namespace IMS
 		private void MenuFileBackup_Click(object sender, System.EventArgs e)
 		{
 			//	Let them decide if error
-			if (GetPartCount() == 0 && MessageBox.Show("There are 0 parts in the Part Table.\nBackup anyway?", "Information", MessageBoxButtons.YesNo) == DialogResult.No) {return;}
+			try
+			{
+				if (GetPartCount() == 0 && MessageBox.Show("There are 0 parts in the Part Table.\nBackup anyway?", "Information", MessageBoxButtons.YesNo) == DialogResult.No) {return;}
+			}
+			catch(ApplicationException) {return;}
 
 			//	Prompt for where to backup the Db
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
@@ -903,12 +908,23 @@ namespace IMS
 				// Connections are suspended so the managers let go of the database file while it
 				// is copied, then resumed afterwards.
 				SuspendConnections();
-				//	Copy file
-				File.Copy(dataPath + dbFileName, saveFileDialog.FileName, true);
-				ResumeConnections();
+				try
+				{
+					//	Copy file
+					File.Copy(dataPath + dbFileName, saveFileDialog.FileName, true);
+				}
+				catch(Exception ex)
+				{
+					MessageBox.Show(ex.Message, "Backup Error");
+					return;
+				}
+				finally
+				{
+					ResumeConnections();
 
-				//	Default Cursor
-				Cursor.Current = Cursors.Default;
+					//	Default Cursor
+					Cursor.Current = Cursors.Default;
+				}
 
 				MessageBox.Show("Backup Complete", "Database Backup");
 			}
@@ -924,23 +940,26 @@ namespace IMS
 			// Any database failure is shown to the user and then raised again as an
 			// ApplicationException.
 			int count;
+			OleDbConnection dbConnection = new OleDbConnection(dbConnectionString);
+			OleDbCommand dbCommand = dbConnection.CreateCommand();
 			
 			try 
 			{
-				OleDbConnection dbConnection = new OleDbConnection(dbConnectionString);
 				dbConnection.Open();
-				OleDbCommand dbCommand = dbConnection.CreateCommand();
 				dbCommand.CommandText = "SELECT COUNT(*) FROM PartTable";
 				count = (int) dbCommand.ExecuteScalar();
-				dbCommand.Dispose();
-				dbConnection.Close();
-				dbConnection.Dispose();
 			}
 			catch(Exception ex) 
 			{
 				MessageBox.Show(ex.Message, "Database Error");
 				throw new ApplicationException("Invalid Database");
-			}			
+			}
+			finally
+			{
+				dbCommand.Dispose();
+				dbConnection.Close();
+				dbConnection.Dispose();
+			}
 			
 			return count;
 		}
@@ -964,9 +983,16 @@ namespace IMS
 				//	Suspend All Connections while restore takes place
 				SuspendConnections();
 
-				//	Copy file
-				File.Copy(openFileDialog.FileName, dataPath + dbFileName, true);
-				MessageBox.Show("Restore Complete", "Database Restore");
+				try
+				{
+					//	Copy file
+					File.Copy(openFileDialog.FileName, dataPath + dbFileName, true);
+					MessageBox.Show("Restore Complete", "Database Restore");
+				}
+				catch(Exception ex)
+				{
+					MessageBox.Show(ex.Message, "Restore Error");
+				}
 				
 				//	Resume All Connections after the restore
 				ResumeConnections();

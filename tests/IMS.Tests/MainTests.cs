@@ -44,6 +44,31 @@ namespace IMS.Tests
 		}
 
 		[Test]
+		public void AFailedBackupOrRestoreIsReportedAndTheConnectionsResume()
+		{
+			string folder;
+			MainForm main = NewMainForm(out folder);
+			string db = main.dbConnectionString, file = TestDatabase.CreateFile(folder), locked = Path.Combine(folder, "locked.mdb");
+			TestDatabase.Execute(db, "INSERT INTO SerialPortTable VALUES ('COM200', 9600, 'None', 8, '1', 'DC-190', 'Closed', 'No')");
+			TestDatabase.AddPart(db, "A1", 3);
+			ListView connections = (ListView)Get(main, "ConnectionListView");
+			foreach (string job in new[] { "Backup", "Restore" })
+			{
+				connections.Items.Clear();
+				// A file that another program holds open cannot be copied.
+				using (new FileStream(job == "Backup" ? file : locked, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+				using (Dialogs d = new Dialogs(Dialogs.ChooseFile(job == "Backup" ? Path.Combine(folder, "backup.mdb") : locked, 0), Dialogs.Click("OK")))
+				{
+					Click(main, "MenuFile" + job + "_Click");
+					StringAssert.StartsWith(job + " Error: ", d.Seen[1]);
+				}
+				Assert.AreEqual("COM200", connections.Items[0].Text);
+			}
+			Assert.AreEqual("Part A1", TestDatabase.Scalar(db, "SELECT PartName FROM PartTable"));
+			main.Dispose();
+		}
+
+		[Test]
 		public void ActivityListCopiesToTheClipboardAndClears()
 		{
 			string folder;
