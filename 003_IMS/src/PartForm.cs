@@ -110,6 +110,7 @@ namespace IMS {
                 LoadSchema();
                 LoadUserFieldLabels();
             } catch(Exception e) {
+                dbConnection.Dispose();
                 MessageBox.Show(e.Message, "Database Error");
                 // Callers must catch this exception. The form cannot work without the part and
                 // label tables, so construction is aborted after the message is shown.
@@ -142,6 +143,7 @@ namespace IMS {
                     components.Dispose();
                 }
                 partSearchCmd.Dispose();
+                dbConnection.Dispose();
             }
             base.Dispose( disposing );
         }
@@ -1270,10 +1272,9 @@ namespace IMS {
             ThresholdTextBox.Text = thisRow["Threshold"].ToString();
             LeadTimeTextBox.Text = thisRow["LeadTime"].ToString();
             StdBatchPackQtyTextBox.Text = thisRow["StdBatchPackQty"].ToString();
-            // The currency text is immediately run through CostTextBox_TextChanged, which keeps
-            // only digits and the first period. For example, "$1,234.50" ends up as "1234.50",
-            // which is the plain number that Save later parses.
-            CostTextBox.Text = String.Format(CultureInfo.CurrentUICulture, "{0:C}", thisRow["Cost"]);
+            // The cost is shown as a plain invariant number, which CostTextBox_TextChanged leaves
+            // as it is and Save parses back. For example, -1234.5 shows as "-1234.50".
+            CostTextBox.Text = String.Format(CultureInfo.InvariantCulture, "{0:0.00##}", thisRow["Cost"]);
             try {
                 // Total value is cost times inventory. For example, a cost of 2.5 with an
                 // inventory of 4 gives 10, shown as currency. An Int32 inventory beyond range
@@ -1301,10 +1302,10 @@ namespace IMS {
 
             // The "0.#####" format shows up to five decimals with no trailing zeros. For example,
             // 1.5 shows as "1.5" and 2 shows as "2"; a weight that was never set shows empty.
-            String formattedUnitWeightPer1000 = String.Format("{0:0.#####}", thisRow["UnitWeightPer1000"]);
+            String formattedUnitWeightPer1000 = String.Format(CultureInfo.InvariantCulture, "{0:0.#####}", thisRow["UnitWeightPer1000"]);
             UnitWeightPer1000TextBox.Text = formattedUnitWeightPer1000;
             
-            String formattedTareWeight = String.Format("{0:0.#####}", thisRow["TareWeight"]);
+            String formattedTareWeight = String.Format(CultureInfo.InvariantCulture, "{0:0.#####}", thisRow["TareWeight"]);
             TareWeightTextBox.Text = formattedTareWeight;
             
             UserField1TextBox.Text = thisRow["UserField1"].ToString();
@@ -1360,15 +1361,15 @@ namespace IMS {
             dataRow["Threshold"] = (ThresholdTextBox.Text.Length > 0 ? Int32.Parse(ThresholdTextBox.Text, CultureInfo.CurrentUICulture) : 0);
             dataRow["LeadTime"] = (LeadTimeTextBox.Text.Length > 0 ? Int32.Parse(LeadTimeTextBox.Text, CultureInfo.CurrentUICulture) : 0);
             dataRow["StdBatchPackQty"] = (StdBatchPackQtyTextBox.Text.Length > 0 ? float.Parse(StdBatchPackQtyTextBox.Text, CultureInfo.CurrentUICulture) : 0d);
-            dataRow["Cost"] = (CostTextBox.Text.Length > 0 ? double.Parse(CostTextBox.Text, CultureInfo.CurrentUICulture) : 0d);
+            dataRow["Cost"] = (CostTextBox.Text.Length > 0 ? double.Parse(CostTextBox.Text, CultureInfo.InvariantCulture) : 0d);
             dataRow["Customer"] = CustomerTextBox.Text;
             dataRow["Supplier"] = SupplierTextBox.Text;
             // Both dates come from the text set when New was pressed, which is the current short
-            // date.
-            dataRow["DateEntered"] = DateEnteredTextBox.Text;
-            dataRow["LastDateAccessed"] = LastDateAccessedTextBox.Text;
-            dataRow["UnitWeightPer1000"] = (UnitWeightPer1000TextBox.Text.Length > 0 ? float.Parse(UnitWeightPer1000TextBox.Text, CultureInfo.CurrentUICulture) : 0d);
-            dataRow["TareWeight"] = (TareWeightTextBox.Text.Length > 0 ? float.Parse(TareWeightTextBox.Text, CultureInfo.CurrentUICulture) : 0d);
+            // date in the current culture.
+            dataRow["DateEntered"] = DateTime.Parse(DateEnteredTextBox.Text, CultureInfo.CurrentCulture);
+            dataRow["LastDateAccessed"] = DateTime.Parse(LastDateAccessedTextBox.Text, CultureInfo.CurrentCulture);
+            dataRow["UnitWeightPer1000"] = (UnitWeightPer1000TextBox.Text.Length > 0 ? float.Parse(UnitWeightPer1000TextBox.Text, CultureInfo.InvariantCulture) : 0d);
+            dataRow["TareWeight"] = (TareWeightTextBox.Text.Length > 0 ? float.Parse(TareWeightTextBox.Text, CultureInfo.InvariantCulture) : 0d);
             dataRow["UserField1"] = UserField1TextBox.Text;
             dataRow["UserField2"] = UserField2TextBox.Text;
             dataRow["UserField3"] = UserField3TextBox.Text;
@@ -1437,12 +1438,12 @@ namespace IMS {
             dataRow["Threshold"] = (ThresholdTextBox.Text.Length > 0 ? Int32.Parse(ThresholdTextBox.Text, CultureInfo.CurrentUICulture) : 0);
             dataRow["LeadTime"] = (LeadTimeTextBox.Text.Length > 0 ? Int32.Parse(LeadTimeTextBox.Text, CultureInfo.CurrentUICulture) : 0);
             dataRow["StdBatchPackQty"] = (StdBatchPackQtyTextBox.Text.Length > 0 ? float.Parse(StdBatchPackQtyTextBox.Text, CultureInfo.CurrentUICulture) : 0d);
-            dataRow["Cost"] = (CostTextBox.Text.Length > 0 ? double.Parse(CostTextBox.Text) : 0d);
+            dataRow["Cost"] = (CostTextBox.Text.Length > 0 ? double.Parse(CostTextBox.Text, CultureInfo.InvariantCulture) : 0d);
             dataRow["Customer"] = CustomerTextBox.Text;
             dataRow["Supplier"] = SupplierTextBox.Text;
             // don't change DateEntered
-            dataRow["UnitWeightPer1000"] = (UnitWeightPer1000TextBox.Text.Length > 0 ? float.Parse(UnitWeightPer1000TextBox.Text, CultureInfo.CurrentUICulture) : 0d);
-            dataRow["TareWeight"] = (TareWeightTextBox.Text.Length > 0 ? float.Parse(TareWeightTextBox.Text, CultureInfo.CurrentUICulture) : 0d);
+            dataRow["UnitWeightPer1000"] = (UnitWeightPer1000TextBox.Text.Length > 0 ? float.Parse(UnitWeightPer1000TextBox.Text, CultureInfo.InvariantCulture) : 0d);
+            dataRow["TareWeight"] = (TareWeightTextBox.Text.Length > 0 ? float.Parse(TareWeightTextBox.Text, CultureInfo.InvariantCulture) : 0d);
             dataRow["UserField1"] = UserField1TextBox.Text;
             dataRow["UserField2"] = UserField2TextBox.Text;
             dataRow["UserField3"] = UserField3TextBox.Text;
@@ -1548,13 +1549,14 @@ namespace IMS {
         }
 
         private void CostTextBox_TextChanged(object sender, EventArgs e) {
-            // remove all characters but digits and a period
+            // remove all characters but a leading minus, digits and a period
             System.Text.StringBuilder newCost = new System.Text.StringBuilder();
             bool periodIncluded = false;
             for(int charIndex = 0; charIndex < CostTextBox.Text.Length; charIndex++) {
                 // && binds tighter than ||, so any digit is always kept, while a period is kept
-                // only if it is the first one. For example, "1.2.3" becomes "1.23".
-                if(char.IsDigit(CostTextBox.Text[charIndex]) || (CostTextBox.Text[charIndex] == '.') && (periodIncluded == false)) {
+                // only if it is the first one and a minus only as the first character. For
+                // example, "-1.2.3" becomes "-1.23".
+                if(char.IsDigit(CostTextBox.Text[charIndex]) || (CostTextBox.Text[charIndex] == '.') && (periodIncluded == false) || (CostTextBox.Text[charIndex] == '-') && (charIndex == 0)) {
                     newCost.Append(CostTextBox.Text[charIndex]);
                     if(CostTextBox.Text[charIndex] == '.')
                         periodIncluded = true;

@@ -1,6 +1,8 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -66,6 +68,44 @@ namespace IMS.Tests
 			Assert.AreEqual(10d.ToString("C"), Box(form, "TotalValue").Text);
 			Assert.AreEqual("&New", ((Button)Get(form, "NewSaveButton")).Text);
 			form.Dispose();
+		}
+
+		[Test]
+		public void UnderACommaDecimalCultureTheShownCostWeightsAndNewDatesSaveUnchanged()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+			Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+			try
+			{
+				TestDatabase.AddPart(db, "C1", 2);
+				TestDatabase.Execute(db, "UPDATE PartTable SET Cost = -1234.5 WHERE IDCode = 'C1'");
+				PartForm form = new PartForm(db, false);
+				Search(form, "C1");
+				Click(form, "EditCancelButton_Click");
+				Click(form, "NewSaveButton_Click");
+				Assert.AreEqual("-1234.5|1.5|0.25", Part("Cost || '|' || UnitWeightPer1000 || '|' || TareWeight", "C1"));
+				// A new part entered on the 31st of January shows the culture's short date.
+				Click(form, "NewSaveButton_Click");
+				Box(form, "IDCode").Text = "C2";
+				Box(form, "DateEntered").Text = new DateTime(2026, 1, 31).ToShortDateString();
+				Click(form, "NewSaveButton_Click");
+				Assert.AreEqual(new DateTime(2026, 1, 31), Part("DateEntered", "C2"));
+				form.Dispose();
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+				Thread.CurrentThread.CurrentUICulture = uiCulture;
+			}
+		}
+
+		[Test]
+		public void ClosingTheFormClosesItsConnection()
+		{
+			PartForm form = new PartForm(db, false);
+			IDbConnection connection = (IDbConnection)Get(form, "dbConnection");
+			form.Dispose();
+			Assert.AreEqual(ConnectionState.Closed, connection.State);
 		}
 
 		[Test]
