@@ -1052,7 +1052,9 @@ namespace IMS {
                 if(currentName.EndsWith(".BMP")) {
                     // load image
                     try {
+                        Image previousImage = PictureBox.Image;
                         PictureBox.Image = Image.FromFile(openFileDialog.FileName);
+                        if(previousImage != null) previousImage.Dispose();
                     } catch(OutOfMemoryException) {
                         MessageBox.Show("Error loading image", "Picture");
                     }
@@ -1084,7 +1086,13 @@ namespace IMS {
                     MessageBox.Show("Must be a bitmap (.bmp file)", "Add Graphic");
                     return;
                 }
-                PictureBox.Image = Image.FromFile(currentName);
+                try {
+                    Image previousImage = PictureBox.Image;
+                    PictureBox.Image = Image.FromFile(currentName);
+                    if(previousImage != null) previousImage.Dispose();
+                } catch(OutOfMemoryException) {
+                    MessageBox.Show("Error loading image", "Picture");
+                }
                 return;
             }
         }
