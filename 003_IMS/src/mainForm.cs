@@ -553,7 +553,15 @@ namespace IMS
 					if (openFileDialog.ShowDialog() == DialogResult.OK)
 					{
 						//	Copy file
-						File.Copy(openFileDialog.FileName, dataPath + dbFileName, true);
+						try
+						{
+							File.Copy(openFileDialog.FileName, dataPath + dbFileName, true);
+						}
+						catch(Exception ex)
+						{
+							MessageBox.Show(ex.Message, "Restore Error");
+							break;
+						}
 						MessageBox.Show("Restore Complete", "Database Restore");
 						return true;
 					}

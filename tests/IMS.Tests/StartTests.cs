@@ -84,6 +84,13 @@ namespace IMS.Tests
 			}
 			Assert.AreEqual(0, TestDatabase.Scalar(db, "SELECT COUNT(*) FROM PartTable"));
 			File.WriteAllBytes(file, garbage);
+			// A backup that another program holds open cannot be restored.
+			using (new FileStream(backup, FileMode.Open, FileAccess.Read, FileShare.None))
+			using (Dialogs d = new Dialogs(Dialogs.Click("Yes"), Dialogs.ChooseFile(backup, 0), Dialogs.Click("OK")))
+			{
+				Assert.IsFalse(main.CheckDatabaseFormat());
+				StringAssert.StartsWith("Restore Error: ", d.Seen[2]);
+			}
 			using (Dialogs d = new Dialogs(Dialogs.Click("Yes"), Dialogs.ChooseFile(backup, 0), Dialogs.Click("OK")))
 			{
 				Assert.IsTrue(main.CheckDatabaseFormat());
